@@ -10,14 +10,49 @@ namespace Hypno
 
         List<CineLine> lines;
 
+        public bool done = false;
+        public Queue<int> follow = new Queue<int>();
+
         public Cinematic(int missionType)
         {
             lines = new List<CineLine>();
-            curMission = MissionControl.curMissions[MissionControl.curMission];
+            if (MissionControl.curMission < MissionControl.curMissions.Count) curMission = MissionControl.curMissions[MissionControl.curMission];
         }
-        public void addLine( string text, string name, string fileName, int effect = 0 )
+        public void addLine( string text, string name, string fileName, int effect = -1 )
         {
             lines.Add( new CineLine( text, name, fileName, effect ));
+            follow.Enqueue(effect);
+        }
+        public int followPeek()
+        {
+            if (follow.Count > 0)
+                return follow.Peek();
+            return -1;
+        }
+        public int lineCount()
+        {
+            return lines.Count;
+        }
+        public static string addBreaks(string line, int charsPerLine)
+        {
+            string result = "";
+            int lineLength = 0;
+            foreach (string word in line.Split(' '))
+            {
+                if (lineLength > 0 && lineLength + 1 + word.Length > charsPerLine)
+                {
+                    result += "\n";
+                    lineLength = 0;
+                }
+                else if (lineLength > 0)
+                {
+                    result += " ";
+                    lineLength++;
+                }
+                result += word;
+                lineLength += word.Length;
+            }
+            return result;
         }
         public CineLine getCurLine( int curLine )
         {

@@ -11,6 +11,349 @@ using Microsoft.Xna.Framework.Media;
 
 namespace Hypno
 {
+    public static class MissionControl
+    {
+        public static List<Mission> curMissions = new List<Mission>();
+        public static int curMission = 0;
+        public static Cinematic curCinema;
+        public static bool[] completed = new bool[29];
+        public static bool[] available = new bool[29];
+        public static int latestMission = 0;
+        public static int failFlag = -1;
+        public static bool shouldSave = false;
+        public static bool completedDistraction = false;
+        public static DrawingField fieldRef;
+
+        public static List<Person> brandedList = new List<Person>();
+        public static List<Person> guardsList = new List<Person>();
+        public static List<Person> missionTargetsList = new List<Person>();
+        public static IntentionNode missionTargets = new IntentionNode("Mission Targets");
+        public static Dictionary<int, List<Person>> surveyTiles = new Dictionary<int, List<Person>>();
+        public static Person eyeBearer;
+        public static List<string> intentList = new List<string>();
+
+        public static MsgBox missionBox = new MsgBox(new Vector2(0, 0), 150, null, false, true);
+        public static MsgBox dialogBox = new MsgBox(new Vector2(0, 0), 150, null, false, true);
+        public static MsgBox dialogName = new MsgBox(new Vector2(0, 0), 150, null, false, true);
+        public static MsgBox dialogPortrait = new MsgBox(new Vector2(0, 0), 150, null, false, true);
+        public static MsgBox dialogAffirm = new MsgBox(new Vector2(0, 0), 150, null, false, true);
+
+        private const string ANY_TARGET = "%2Any Mission Target";
+        private static Random random = new Random();
+        private static int curLine = 0;
+        private static int shownLine = -1;
+        private static Cinematic shownCinema;
+        private static bool following = false;
+        private static List<string> missionLines = new List<string>();
+
+        public static void Initialize(int missionNumber)
+        {
+            curMissions.Clear();
+            curMission = 0;
+            curCinema = null;
+            completed = new bool[29];
+            available = new bool[29];
+            available[missionNumber] = true;
+            failFlag = -1;
+            brandedList.Clear();
+            guardsList.Clear();
+            missionTargetsList.Clear();
+            missionTargets = new IntentionNode("Mission Targets");
+            surveyTiles.Clear();
+            eyeBearer = null;
+            hideDialog();
+            missionLines.Clear();
+            missionBox.visible = false;
+        }
+
+        public static void ResetAll()
+        {
+            Initialize(0);
+            available[0] = false;
+            fieldRef = null;
+            intentList.Clear();
+            completedDistraction = false;
+            latestMission = 0;
+        }
+
+        public static void Update(DrawingField field, GameTime gameTime)
+        {
+            fieldRef = field;
+            spawnMissions(field);
+
+            if (failFlag >= 0 && failFlag < curMissions.Count)
+                fail(curMissions[failFlag], field);
+            failFlag = -1;
+
+            updateCinema(field);
+
+            for (int i = 0; i < curMissions.Count; i++)
+            {
+                curMission = i;
+                MissionDatabase.checkMission(curMissions[i], field, gameTime);
+            }
+
+            foreach (Mission m in curMissions.ToList())
+            {
+                if (m.myIndex >= 0 && m.isFinished() && MissionDatabase.finishMission(m, field, gameTime))
+                {
+                    curMissions.Remove(m);
+                    if (m.myIndex == 28) completedDistraction = true;
+                    if (m.unlock.Count > 0) latestMission = m.unlock[0];
+                    shouldSave = true;
+                    spawnMissions(field);
+                }
+            }
+
+            Tutorials.Update(gameTime, field, curMissions[0]);
+
+            updateMissionBox();
+            missionBox.update(gameTime);
+            dialogBox.update(gameTime);
+            dialogName.update(gameTime);
+            dialogPortrait.update(gameTime);
+            dialogAffirm.update(gameTime);
+        }
+
+        private static void spawnMissions(DrawingField field)
+        {
+            for (int i = 0; i < available.Length; i++)
+            {
+                if (available[i] && !completed[i] && !curMissions.Exists(m => m.myIndex == i))
+                {
+                    curMissions.RemoveAll(m => m.myIndex == -1);
+                    Mission created = MissionDatabase.getMission(i, field);
+                    if (created != null) curMissions.Add(created);
+                }
+            }
+            if (curMissions.Count == 0) curMissions.Add(new Mission(-1, ""));
+        }
+
+        public static List<string> getSave()
+        {
+            List<string> save = new List<string>();
+            save.Add(latestMission.ToString());
+            save.Add(Player.depravity.ToString());
+            save.Add(Player.hatred.ToString());
+            save.Add(Player.rage.ToString());
+            save.Add(Player.anguish.ToString());
+            save.Add(Advancement.depravityProgress.ToString(Menu.USA));
+            save.Add(Advancement.hatredProgress.ToString(Menu.USA));
+            save.Add(Advancement.rageProgress.ToString(Menu.USA));
+            save.Add(Advancement.anguishProgress.ToString(Menu.USA));
+            save.Add(Advancement.totalDeaths.ToString());
+            save.Add(Advancement.totalSuicides.ToString());
+            for (int i = 0; i < 6; i++)
+                save.Add((Advancement.cowardWeapons != null && Advancement.cowardWeapons[i]).ToString());
+            save.AddRange(intentList);
+            if (completedDistraction) save.Add("distraction");
+            return save;
+        }
+
+        public static void assignMission(Mission m, bool announce, DrawingField field)
+        {
+            m.assigned = true;
+            if (announce)
+                field.newAlert(new List<string> { "New Mission", m.title }, false);
+        }
+
+        public static void failMessage(Mission m, string reason, DrawingField field)
+        {
+            field.newAlert(new List<string> { "Mission Failed!", reason }, true);
+        }
+
+        public static void fail(Mission m, DrawingField field)
+        {
+            foreach (Person p in m.missionPeople)
+            {
+                if (p.alive)
+                    field.grid[p.getTileInfo().Number].getPop().Remove(p);
+                removeMissionTarget(p);
+            }
+            missionTargets.getSubList().Remove(missionTargets.findNode(ANY_TARGET));
+            MissionDatabase.clearMission(m, field);
+            field.playingCinematic = false;
+            field.setCameraTarget(null);
+            int index = curMissions.IndexOf(m);
+            curMissions.Remove(m);
+            Mission fresh = MissionDatabase.getMission(m.myIndex, field);
+            if (fresh != null) curMissions.Insert(index, fresh);
+        }
+
+        public static Person createPerson(int row, int col, Vector2 position, DrawingField field)
+        {
+            return new Person(position, field.findTile(row, col).getInfo(), random.Next());
+        }
+
+        public static void addMissionTargets(Person p)
+        {
+            if (!missionTargetsList.Contains(p)) missionTargetsList.Add(p);
+            missionTargets.addOption(new IntentionNode(p.getName()));
+            missionTargets.addOption(new IntentionNode(ANY_TARGET));
+        }
+
+        public static void removeMissionTarget(Person p)
+        {
+            missionTargets.getSubList().Remove(missionTargets.findNode(p.getName()));
+            missionTargetsList.Remove(p);
+        }
+
+        public static void addToBrandedList(Person p)
+        {
+            if (!brandedList.Contains(p)) brandedList.Add(p);
+        }
+
+        public static void surveyTile(int tileNumber)
+        {
+            if (!surveyTiles.ContainsKey(tileNumber)) return;
+            foreach (Person p in surveyTiles[tileNumber])
+                p.drawPermaBox = true;
+        }
+
+        public static void recordDeath(Person victim, Person doer, string method, bool suicide)
+        {
+            foreach (Mission m in curMissions.ToList())
+                m.recordDeath(victim, doer, method, suicide);
+        }
+
+        public static void recordInterrogation(Person target, Person doer)
+        {
+            foreach (Mission m in curMissions.ToList())
+                m.recordInterrogation(target, doer);
+        }
+
+        public static void recordRip(Person p, string intent)
+        {
+            foreach (Mission m in curMissions.ToList())
+                m.recordRip(p, intent);
+        }
+
+        public static void recordCall(string contact)
+        {
+            foreach (Mission m in curMissions.ToList())
+                if (m.contact == contact) m.recordCall();
+        }
+
+        public static void recordBrand(Person p)
+        {
+            foreach (Mission m in curMissions.ToList())
+                m.recordBrand(p);
+        }
+
+        public static void skipCinema()
+        {
+            if (curCinema == null || curCinema.done || curCinema.lineCount() == 0) return;
+            if (dialogBox.isAnimating())
+            {
+                dialogBox.finishText();
+                return;
+            }
+            if (curCinema.follow.Count > 0) curCinema.follow.Dequeue();
+            if (curCinema.isLastLine(curLine))
+            {
+                curCinema.done = true;
+                hideDialog();
+            }
+            else curLine++;
+        }
+
+        private static void updateCinema(DrawingField field)
+        {
+            if (curCinema != shownCinema)
+            {
+                shownCinema = curCinema;
+                curLine = 0;
+                shownLine = -1;
+            }
+            bool showing = field.playingCinematic && curCinema != null && !curCinema.done && curLine < curCinema.lineCount();
+            if (!showing)
+            {
+                hideDialog();
+            }
+            else if (shownLine != curLine)
+            {
+                shownLine = curLine;
+                showLine(curCinema.getCurLine(curLine));
+            }
+
+            int target = showing ? curCinema.followPeek() : -1;
+            if (target >= 0 && target < curMissions[0].missionPeople.Count)
+            {
+                field.setCameraTarget(curMissions[0].missionPeople[target]);
+                following = true;
+            }
+            else if (following)
+            {
+                field.setCameraTarget(null);
+                following = false;
+            }
+        }
+
+        private static void hideDialog()
+        {
+            shownLine = -1;
+            dialogBox.visible = false;
+            dialogName.visible = false;
+            dialogPortrait.visible = false;
+            dialogAffirm.visible = false;
+        }
+
+        private static MsgBox hudBox(Vector2 pt, float width)
+        {
+            MsgBox box = new MsgBox(pt, width, null, false, true);
+            box.scales = false;
+            box.fillBG = true;
+            box.borderWidth = 3;
+            box.absoluteWidth = true;
+            return box;
+        }
+
+        private static void showLine(CineLine line)
+        {
+            float left = Game1.titleSafeArea.Left / 2;
+            float bottom = Game1.titleSafeArea.Bottom / 2;
+            float width = Game1.titleSafeArea.Width / 2 - 70;
+            int charsPerLine = (int)((width - 20) / 6);
+            string text = Cinematic.addBreaks(line.getText(), charsPerLine);
+            float height = text.Split('\n').Length * 15 + 10;
+
+            dialogPortrait = hudBox(new Vector2(left, bottom - 70), 60);
+            dialogPortrait.addLine("#@" + line.getFile(), 60, true);
+
+            dialogBox = hudBox(new Vector2(left + 70, bottom - height), width);
+            dialogBox.addLine(text, height, false);
+            dialogBox.addAnimation("scrolltxt");
+
+            dialogName = hudBox(new Vector2(left + 70, bottom - height - 25), 100);
+            dialogName.addLine(line.getName(), 20, true);
+
+            dialogAffirm = hudBox(new Vector2(left + 70 + width - 20, bottom - 20), 20);
+            dialogAffirm.showBorder = false;
+            dialogAffirm.addLine("#@abutton", 20, true);
+            dialogAffirm.addAnimation("flashr");
+        }
+
+        private static void updateMissionBox()
+        {
+            List<string> lines = new List<string>();
+            foreach (Mission m in curMissions)
+            {
+                if (!m.assigned) continue;
+                lines.Add(m.title);
+                lines.AddRange(m.makeString());
+                if (m.countDown > 0)
+                    lines.Add(m.countDownText + TimeSpan.FromMilliseconds(m.countDown).ToString(@"m\:ss"));
+            }
+            if (lines.SequenceEqual(missionLines)) return;
+            missionLines = lines;
+            missionBox = hudBox(new Vector2(Game1.titleSafeArea.Left / 2, Game1.titleSafeArea.Top / 2), 160);
+            missionBox.absoluteWidth = false;
+            foreach (string line in lines)
+                missionBox.addLine(line, 15, false);
+            missionBox.visible = lines.Count > 0;
+        }
+    }
+
     public static class Advancement
     {
         public static int timeSinceLastDeath = -1;

@@ -63,6 +63,8 @@ namespace Hypno
             animation.Add(null);
         }
 
+        public MsgBox(Vector2 pt, float w) : this(pt, w, null, false, true) { }
+
         public void setColor(Color c)
         {
             boxColor = c;

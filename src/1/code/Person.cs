@@ -1559,7 +1559,7 @@ namespace Hypno
             addToInventory(item);
         }
 
-        public void brand(List<string> l, List<string> k,bool player)
+        public void brand(List<string> l, List<string> k,bool player = false)
         {
             speed = origSpeed;
             if (player && Player.rage >= 1) speed += .0075f;

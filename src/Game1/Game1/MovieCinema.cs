@@ -167,7 +167,7 @@ namespace Hypno
         public void Update(GameTime gameTime)
         {
             if (span.TotalMilliseconds == 0)
-                span = gameTime.TotalRealTime;
+                span = gameTime.TotalGameTime;
             Vector2 endPt = new Vector2(endPoints.Peek().X * screenWidthRatio,
                     endPoints.Peek().Y * screenHeightRatio);
             float endScale = endScales.Peek();
@@ -255,11 +255,11 @@ namespace Hypno
                 }
             }
 
-            if (gameTime.TotalRealTime.Subtract(span).TotalMilliseconds >= curComputedTime + timings.Peek())
+            if (gameTime.TotalGameTime.Subtract(span).TotalMilliseconds >= curComputedTime + timings.Peek())
             {
                 if (bgColors.W >= 1f || (colors.X <= 0.0f && !Fout))
                 {
-                    span = gameTime.TotalRealTime;
+                    span = gameTime.TotalGameTime;
                     next();
                 }
                 else

@@ -826,13 +826,13 @@ namespace Hypno
 
             if (Menu.Visible)
             {
-                spriteBatch.Begin();
+                spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
                 Menu.Draw(spriteBatch, field.tex, field.fontList);
                 spriteBatch.End();
             }
             else if (LydiaCinema.playing)
             {
-                spriteBatch.Begin();
+                spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
                 LydiaCinema.Draw(spriteBatch, field.tex, field.fontList);
                 spriteBatch.End();
             }

@@ -10,7 +10,7 @@ namespace Hypno
     //This is the main class for what the player actually sees, controls and the physical manifestation of the tile class
     //It collects the individual projects and draws them in the correct places, it also assists in the communication between the players camera and the game objects 
     //This class is however just what it says, for drawing, camera movement and nothing else
-    public class DrawingField : Microsoft.Xna.Framework.Game
+    public class DrawingField
     {
         public float baseScale = 2f;
 
@@ -162,7 +162,7 @@ namespace Hypno
         //Draws the object visible to the player, this is done using a stack so that overlapping objects can be sorted properly, the most important thing to note here is the Renders driving forwards and backwards due to the nature of the isometric projection
         public void drawStack(SpriteBatch spriteBatch, GameTime gameTime) 
         {
-            spriteBatch.Begin();
+            spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
 
             msgList.Clear();
             foreach (Tile t in grid)
@@ -630,7 +630,7 @@ namespace Hypno
             character.addCollider(new Rectangle(prohib.X - 5, prohib.Y - 5, prohib.Width + 15, prohib.Height + 15));
         }
 
-        public void newAlert(List<string> text, bool over)
+        public void newAlert(List<string> text, bool over = false)
         {
             if (text == null) return;
             MsgBox toRet = new MsgBox(new Vector2(Game1.screenWidth / 4, (Game1.titleSafeArea.Top / 2)), 150, null, false, true);
