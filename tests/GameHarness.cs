@@ -1,0 +1,216 @@
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Reflection;
+using System.Runtime.InteropServices;
+using System.Threading;
+using System.Threading.Tasks;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Input;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Hypno.Tests
+{
+    // SDL game controller buttons, in SDL's order.
+    public enum Pad { A, B, X, Y, Back, Guide, Start, LeftStick, RightStick, LeftShoulder, RightShoulder, DPadUp, DPadDown, DPadLeft, DPadRight }
+
+    [CollectionDefinition("game")]
+    public class GameCollection : ICollectionFixture<GameHarness> { }
+
+    // One Game1 for the whole run, on its own thread, under a private Xvfb with a window manager,
+    // silent OpenAL, and a virtual SDL game controller as the pad. Each step() is one Update and
+    // one Draw of exactly 1/60 s of game time.
+    public class GameHarness : IDisposable
+    {
+        const string sdl = "libSDL2-2.0.so.0";
+        const BindingFlags all = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static;
+
+        [StructLayout(LayoutKind.Sequential)]
+        struct Desc
+        {
+            public ushort version, type, naxes, nbuttons, nhats, vendor, product, padding;
+            public uint buttonMask, axisMask;
+            public IntPtr name, userdata, update, setPlayerIndex, rumble, rumbleTriggers, setLED, sendEffect;
+        }
+        [DllImport(sdl)] static extern int SDL_JoystickAttachVirtualEx(ref Desc d);
+        [DllImport(sdl)] static extern IntPtr SDL_JoystickOpen(int index);
+        [DllImport(sdl)] static extern int SDL_JoystickSetVirtualButton(IntPtr joy, int button, byte down);
+        [DllImport(sdl)] static extern int SDL_JoystickSetVirtualAxis(IntPtr joy, int axis, short value);
+        [DllImport(sdl)] static extern void SDL_JoystickUpdate();
+        [DllImport(sdl)] static extern void SDL_ShowWindow(IntPtr window);
+        [DllImport("libc")] static extern int setenv(string name, string value, int overwrite);
+
+        public Game1 game;
+        public int frames;
+        GameTime time = new GameTime();
+        IntPtr joy;
+        object platform;
+        Action pump;
+        Action<GameTime> update, draw;
+        Process xvfb, wm;
+        Shot shot;
+        readonly BlockingCollection<Action> jobs = new BlockingCollection<Action>();
+        readonly Thread thread;
+
+        public GameHarness()
+        {
+            xvfb = Process.Start(new ProcessStartInfo("Xvfb", "-displayfd 1 -screen 0 1280x720x24 -nolisten tcp") { RedirectStandardOutput = true });
+            string display = ":" + xvfb.StandardOutput.ReadLine();
+            env("DISPLAY", display);
+            env("ALSOFT_DRIVERS", "null"); // OpenAL Soft's silent backend: no sound device needed
+            wm = Process.Start("matchbox-window-manager", "-use_titlebar no");
+            AppDomain.CurrentDomain.ProcessExit += (o, e) => stopX();
+            Thread.Sleep(500);
+
+            thread = new Thread(() => { foreach (Action job in jobs.GetConsumingEnumerable()) job(); }, 16 << 20);
+            thread.IsBackground = true;
+            thread.Start();
+            try { start(); }
+            catch { stopX(); throw; }
+        }
+
+        void start()
+        {
+            run(() =>
+            {
+                game = new Game1();
+                game.RunOneFrame(); // Initialize, LoadContent and a first frame with no pad
+                time = get<GameTime>(game, "_gameTime");
+                time = new GameTime(time.TotalGameTime, time.ElapsedGameTime);
+                SDL_ShowWindow(game.Window.Handle);
+                Desc d = new Desc { version = 1, type = 1, naxes = 6, nbuttons = 15 };
+                joy = SDL_JoystickOpen(SDL_JoystickAttachVirtualEx(ref d));
+                if (joy == IntPtr.Zero) throw new InvalidOperationException("SDL could not attach a virtual pad");
+                platform = get<object>(game, "Platform");
+                pump = (Action)Delegate.CreateDelegate(typeof(Action), platform, platform.GetType().GetMethod("SdlRunLoop", all));
+                update = (Action<GameTime>)Delegate.CreateDelegate(typeof(Action<GameTime>), game, typeof(Game).GetMethod("DoUpdate", all));
+                draw = (Action<GameTime>)Delegate.CreateDelegate(typeof(Action<GameTime>), game, typeof(Game).GetMethod("DoDraw", all));
+                game.Components.Add(shot = new Shot(game));
+                pump();
+            });
+        }
+
+        // For native code (SDL, OpenAL) and for child processes.
+        static void env(string name, string value)
+        {
+            setenv(name, value, 1);
+            Environment.SetEnvironmentVariable(name, value);
+        }
+
+        // Runs code on the game's thread (GL and SDL calls must stay there); exceptions come back as they were.
+        public T run<T>(Func<T> f)
+        {
+            var task = new Task<T>(f);
+            jobs.Add(() => task.RunSynchronously());
+            return task.GetAwaiter().GetResult();
+        }
+
+        public void run(Action a) { run(() => { a(); return 0; }); }
+
+        // n frames. skipDraws: only the last is drawn (as XNA does when running slowly); much faster,
+        // since drawing a 1280x720 frame in software GL takes 30-45 ms.
+        public void step(int n = 1, bool skipDraws = false)
+        {
+            run(() =>
+            {
+                for (int i = 0; i < n; i++)
+                {
+                    SDL_JoystickUpdate();
+                    pump();
+                    time = new GameTime(time.TotalGameTime + game.TargetElapsedTime, game.TargetElapsedTime);
+                    update(time);
+                    if (!skipDraws || i == n - 1) draw(time);
+                    frames++;
+                }
+            });
+        }
+
+        // Steps until cond() holds (checked before each frame); false if max frames pass first.
+        public bool stepUntil(Func<bool> cond, int max = 600)
+        {
+            for (int i = 0; i < max; i++)
+            {
+                if (cond()) return true;
+                step();
+            }
+            return cond();
+        }
+
+        public void press(Pad b) { run(() => SDL_JoystickSetVirtualButton(joy, (int)b, 1)); }
+        public void release(Pad b) { run(() => SDL_JoystickSetVirtualButton(joy, (int)b, 0)); }
+        public void tap(Pad b) { press(b); step(); release(b); step(); }
+
+        // XNA convention: x right, y up, -1..1; triggers 0..1.
+        public void leftStick(float x, float y) { axis(0, x); axis(1, -y); }
+        public void rightStick(float x, float y) { axis(2, x); axis(3, -y); }
+        public void triggers(float left, float right) { axis(4, left); axis(5, right); }
+        void axis(int a, float v) { run(() => SDL_JoystickSetVirtualAxis(joy, a, (short)Math.Clamp(v * 32767, -32768, 32767))); }
+
+        public void key(Keys k, bool down)
+        {
+            run(() => { var keys = get<List<Keys>>(platform, "_keys"); keys.Remove(k); if (down) keys.Add(k); });
+        }
+
+        // The back buffer of the next frame drawn (1 step), row-major, screen-sized.
+        public Color[] screenshot()
+        {
+            shot.want = true;
+            step();
+            return shot.data;
+        }
+
+        public T get<T>(string name) { return get<T>(game, name); }
+
+        // A field or property, private or not, of an object (or of a type, for statics).
+        public static T get<T>(object o, string name) { return (T)member(o, name, false, null); }
+        public static void set(object o, string name, object value) { member(o, name, true, value); }
+
+        static object member(object o, string name, bool write, object value)
+        {
+            Type t = o as Type ?? o.GetType();
+            object target = o is Type ? null : o;
+            for (; t != null; t = t.BaseType)
+            {
+                FieldInfo f = t.GetField(name, all | BindingFlags.DeclaredOnly);
+                if (f != null) { if (write) f.SetValue(target, value); return f.GetValue(target); }
+                PropertyInfo p = t.GetProperty(name, all | BindingFlags.DeclaredOnly);
+                if (p != null) { if (write) p.SetValue(target, value); return p.GetValue(target); }
+            }
+            throw new MissingMemberException(o.ToString(), name);
+        }
+
+        class Shot : DrawableGameComponent
+        {
+            public bool want;
+            public Color[] data;
+            public Shot(Game g) : base(g) { DrawOrder = int.MaxValue; }
+            public override void Draw(GameTime gameTime)
+            {
+                if (!want) return;
+                var pp = GraphicsDevice.PresentationParameters;
+                data = new Color[pp.BackBufferWidth * pp.BackBufferHeight];
+                GraphicsDevice.GetBackBufferData(data);
+                want = false;
+            }
+        }
+
+        public void Dispose()
+        {
+            try { run(() => game.Dispose()); }
+            finally
+            {
+                jobs.CompleteAdding();
+                thread.Join(5000);
+                stopX();
+            }
+        }
+
+        void stopX()
+        {
+            foreach (Process p in new[] { wm, xvfb }) { try { p.Kill(); p.WaitForExit(2000); } catch { } }
+        }
+    }
+}
