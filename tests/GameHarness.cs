@@ -139,6 +139,25 @@ namespace Hypno.Tests
             return cond();
         }
 
+        // Quits to the main menu the way the pause menu does (Menu.reset: a new field), then starts
+        // mission n as the menu does, and steps until it is in play.
+        public Mission startMission(int n)
+        {
+            foreach (Pad b in Enum.GetValues(typeof(Pad))) release(b);
+            leftStick(0, 0); rightStick(0, 0); triggers(0, 0);
+            run(() =>
+            {
+                StartMenu.Visible = StartMenu.showOverview = StartMenu.showMilestones = false;
+                Menu.Visible = true;
+                Menu.hasPressedA = true;
+                Menu.reset();
+                MissionControl.Initialize(n);
+                Menu.Visible = false;
+            });
+            Assert.True(stepUntil(() => MissionControl.curMissions.Count > 0 && MissionControl.curMissions[0].myIndex == n, 10));
+            return MissionControl.curMissions[0];
+        }
+
         public void press(Pad b) { run(() => SDL_JoystickSetVirtualButton(joy, (int)b, 1)); }
         public void release(Pad b) { run(() => SDL_JoystickSetVirtualButton(joy, (int)b, 0)); }
         public void tap(Pad b) { press(b); step(); release(b); step(); }
