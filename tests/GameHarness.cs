@@ -61,6 +61,7 @@ namespace Hypno.Tests
             string display = ":" + xvfb.StandardOutput.ReadLine();
             env("DISPLAY", display);
             env("ALSOFT_DRIVERS", "null"); // OpenAL Soft's silent backend: no sound device needed
+            env("XDG_DATA_HOME", System.IO.Directory.CreateTempSubdirectory("hypno-tests").FullName); // saves go here, not to the user's
             wm = Process.Start("matchbox-window-manager", "-use_titlebar no");
             AppDomain.CurrentDomain.ProcessExit += (o, e) => stopX();
             Thread.Sleep(500);
