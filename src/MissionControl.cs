@@ -242,7 +242,7 @@ namespace Hypno
 
         public static void skipCinema()
         {
-            if (curCinema == null || curCinema.done || curCinema.lineCount() == 0) return;
+            if (curCinema != shownCinema || shownLine != curLine) return;
             if (dialogBox.isAnimating())
             {
                 dialogBox.finishText();
@@ -310,14 +310,16 @@ namespace Hypno
 
         private static void showLine(CineLine line)
         {
-            float left = Game1.titleSafeArea.Left / 2;
-            float bottom = Game1.titleSafeArea.Bottom / 2;
-            float width = Game1.titleSafeArea.Width / 2 - 70;
-            int charsPerLine = (int)((width - 20) / 6);
+            SpriteFont font = fieldRef.fontList[dialogBox.font];
+            float left = Game1.titleSafeArea.Left / 2 + 10;
+            float right = Game1.titleSafeArea.Right / 2 - 10;
+            float bottom = Game1.titleSafeArea.Bottom / 2 - 10;
+            float width = right - left - 70;
+            int charsPerLine = (int)((width - 45) / (font.MeasureString("M").X / 2));
             string text = Cinematic.addBreaks(line.getText(), charsPerLine);
-            float height = text.Split('\n').Length * 15 + 10;
+            float height = Math.Max(60, text.Split('\n').Length * font.LineSpacing / 2f + 15);
 
-            dialogPortrait = hudBox(new Vector2(left, bottom - 70), 60);
+            dialogPortrait = hudBox(new Vector2(left, bottom - 60), 60);
             dialogPortrait.addLine("#@" + line.getFile(), 60, true);
 
             dialogBox = hudBox(new Vector2(left + 70, bottom - height), width);
@@ -327,7 +329,7 @@ namespace Hypno
             dialogName = hudBox(new Vector2(left + 70, bottom - height - 25), 100);
             dialogName.addLine(line.getName(), 20, true);
 
-            dialogAffirm = hudBox(new Vector2(left + 70 + width - 20, bottom - 20), 20);
+            dialogAffirm = hudBox(new Vector2(right - 25, bottom - 25), 20);
             dialogAffirm.showBorder = false;
             dialogAffirm.addLine("#@abutton", 20, true);
             dialogAffirm.addAnimation("flashr");
@@ -346,10 +348,11 @@ namespace Hypno
             }
             if (lines.SequenceEqual(missionLines)) return;
             missionLines = lines;
-            missionBox = hudBox(new Vector2(Game1.titleSafeArea.Left / 2, Game1.titleSafeArea.Top / 2), 160);
+            missionBox = hudBox(new Vector2(Game1.titleSafeArea.Left / 2 + 10, Game1.titleSafeArea.Top / 2 + 10), 160);
             missionBox.absoluteWidth = false;
             foreach (string line in lines)
                 missionBox.addLine(line, 15, false);
+            missionBox.addLine("", 5, false);
             missionBox.visible = lines.Count > 0;
         }
     }
