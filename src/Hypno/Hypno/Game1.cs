@@ -676,6 +676,7 @@ namespace Hypno
 
                     if (playingEnding)
                     {
+                        playingEnding = false;
                         Menu.Visible = true;
                         Menu.reset();
                     }
