@@ -644,7 +644,7 @@ namespace Hypno
             }
             if (Player.hatred == 3)
             {
-                if (!suicide && p.getName().Split(' ')[1] != doer.getName().Split(' ')[1])
+                if (!suicide && p.getName().Split(' ')[1] == doer.getName().Split(' ')[1])
                 {
                     Upgrade("hatred");
                     return;
@@ -711,7 +711,7 @@ namespace Hypno
             if (Player.anguish == 3)
             {
                 anguishProgress = consecutiveSuicideCount / 7f;
-                if (consecutiveDeathCount >= 7)
+                if (consecutiveSuicideCount >= 7)
                 {
                     Upgrade("anguish");
                 }
