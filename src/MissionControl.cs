@@ -647,7 +647,7 @@ namespace Hypno
             }
             if (Player.hatred == 3)
             {
-                if (!suicide && p.getName().Split(' ')[1] != doer.getName().Split(' ')[1])
+                if (!suicide && p.getName().Split(' ')[1] == doer.getName().Split(' ')[1])
                 {
                     Upgrade("hatred");
                     return;
@@ -714,7 +714,7 @@ namespace Hypno
             if (Player.anguish == 3)
             {
                 anguishProgress = consecutiveSuicideCount / 7f;
-                if (consecutiveDeathCount >= 7)
+                if (consecutiveSuicideCount >= 7)
                 {
                     Upgrade("anguish");
                 }
