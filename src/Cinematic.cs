@@ -52,7 +52,7 @@ namespace Hypno
                 result += word;
                 lineLength += word.Length;
             }
-            return result;
+            return result + "\n";
         }
         public CineLine getCurLine( int curLine )
         {

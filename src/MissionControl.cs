@@ -317,7 +317,7 @@ namespace Hypno
             float width = right - left - 70;
             int charsPerLine = (int)((width - 45) / (font.MeasureString("M").X / 2));
             string text = Cinematic.addBreaks(line.getText(), charsPerLine);
-            float height = Math.Max(60, text.Split('\n').Length * font.LineSpacing / 2f + 15);
+            float height = Math.Max(60, (text.Split('\n').Length - 1) * font.LineSpacing / 2f + 15);
 
             dialogPortrait = hudBox(new Vector2(left, bottom - 60), 60);
             dialogPortrait.addLine("#@" + line.getFile(), 60, true);

@@ -49,7 +49,7 @@ namespace Hypno.Tests
             Assert.True(MissionControl.dialogBox.isAnimating());
             h.tap(Pad.A); // finishes the typing, stays on the line
             Assert.False(MissionControl.dialogBox.isAnimating());
-            Assert.Equal(new[] { "Hello, Lydia." }, GameHarness.get<List<string>>(MissionControl.dialogBox, "lines"));
+            Assert.Equal(new[] { "Hello, Lydia.\n" }, GameHarness.get<List<string>>(MissionControl.dialogBox, "lines"));
             var said = new List<string>();
             while (!talk.done && said.Count < 10)
             {

@@ -240,7 +240,7 @@ namespace Hypno.Tests
             try
             {
                 start();
-                h.triggers(-1, -1); // SDL reads a virtual trigger axis at 0 as half pulled; -1 is at rest
+                h.triggers(0, 0);
                 Player.anguish = Player.rage = 0;
                 h.tap(Pad.RightShoulder);
                 h.step(60, true);
@@ -253,12 +253,12 @@ namespace Hypno.Tests
                 h.rightStick(0, 0);
                 Assert.True(field.camera.X > x + 100);
                 float scale = field.scale;
-                h.triggers(-1, 1);
+                h.triggers(0, 1);
                 h.step(20, true);
                 Assert.True(field.scale > scale * 1.1f);
-                h.triggers(1, -1);
+                h.triggers(1, 0);
                 h.step(40, true);
-                h.triggers(-1, -1);
+                h.triggers(0, 0);
                 Assert.True(field.scale < scale);
 
                 Point banner = new Point(Game1.titleSafeArea.X + 268, Game1.titleSafeArea.Bottom - 36);

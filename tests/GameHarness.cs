@@ -149,6 +149,7 @@ namespace Hypno.Tests
             run(() =>
             {
                 StartMenu.Visible = StartMenu.showOverview = StartMenu.showMilestones = false;
+                set(typeof(StartMenu), "fadingOut", false);
                 Menu.Visible = true;
                 Menu.hasPressedA = true;
                 Menu.reset();
@@ -166,7 +167,7 @@ namespace Hypno.Tests
         // XNA convention: x right, y up, -1..1; triggers 0..1.
         public void leftStick(float x, float y) { axis(0, x); axis(1, -y); }
         public void rightStick(float x, float y) { axis(2, x); axis(3, -y); }
-        public void triggers(float left, float right) { axis(4, left); axis(5, right); }
+        public void triggers(float left, float right) { axis(4, left * 2 - 1); axis(5, right * 2 - 1); } // SDL: -1 is a released trigger
         void axis(int a, float v) { run(() => SDL_JoystickSetVirtualAxis(joy, a, (short)Math.Clamp(v * 32767, -32768, 32767))); }
 
         public void key(Keys k, bool down)

@@ -139,7 +139,7 @@ namespace Hypno.Tests
                 Assert.Equal("lydia_intro", music().Name);
                 h.step(400, true);
                 Assert.Equal("lydia-1-1", shot());
-                Assert.Equal("My name is Lydia Wilson. I've been blind since I was eight.", subtitle().Replace('\n', ' '));
+                Assert.Equal("My name is Lydia Wilson. I've been blind since I was eight.", subtitle().Replace('\n', ' ').TrimEnd());
                 Color[] screen = h.screenshot();
                 assertShows(screen, 640, 300, "lydia-1-1");
                 Assert.True(subtitleShows(screen));

@@ -33,6 +33,7 @@ namespace Hypno.Tests
         public void titleThenMainMenu()
         {
             Assert.True(Guide.IsTrialMode);
+            h.run(() => { Menu.reset(); Menu.Visible = true; Menu.hasPressedA = false; }); // the title, whatever ran before
             h.step(30, true);
             Assert.True(Menu.Visible);
             Assert.False(Menu.hasPressedA);
