@@ -99,7 +99,7 @@ namespace Hypno
                 {
                     curMissions.Remove(m);
                     if (m.myIndex == 28) completedDistraction = true;
-                    if (m.unlock.Count > 0) latestMission = m.unlock[0];
+                    if (m.unlock.Count > 0 && storyOrder(m.unlock[0]) > storyOrder(latestMission)) latestMission = m.unlock[0];
                     shouldSave = true;
                     spawnMissions(field);
                 }
@@ -113,6 +113,12 @@ namespace Hypno
             dialogName.update(gameTime);
             dialogPortrait.update(gameTime);
             dialogAffirm.update(gameTime);
+        }
+
+        // Place in the story: 0..8, 27, 28, 9..26.
+        private static int storyOrder(int n)
+        {
+            return n >= 27 ? n - 18 : n > 8 ? n + 2 : n;
         }
 
         private static void spawnMissions(DrawingField field)

@@ -34,7 +34,7 @@ namespace Hypno
                     MissionControl.missionTargets.getSubList().Remove(MissionControl.missionTargets.findNode(p.getName()));
                     MissionControl.missionTargetsList.Remove(p);
                 }
-                MissionControl.missionTargets.getSubList().Remove(MissionControl.missionTargets.findNode("Any Mission Target"));
+                MissionControl.missionTargets.getSubList().Remove(MissionControl.missionTargets.findNode("%2Any Mission Target"));
                 MissionControl.missionTargets.getSubList().Remove(MissionControl.missionTargets.findNode("Any Guard"));            
 
                 if (m.myIndex >= 0)

@@ -1,0 +1,296 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Xml.Serialization;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.GamerServices;
+using Xunit;
+
+namespace Hypno.Tests
+{
+    [Collection("game")]
+    public class MissionTests
+    {
+        readonly GameHarness h;
+
+        public MissionTests(GameHarness h) { this.h = h; }
+
+        DrawingField field { get { return h.get<DrawingField>("field"); } }
+        static Mission cur { get { return MissionControl.curMissions[0]; } }
+
+        // Back at the main menu as the pause menu's quit leaves it (Menu.reset: a fresh field, the save reloaded).
+        void toMenu()
+        {
+            foreach (Pad b in Enum.GetValues(typeof(Pad))) h.release(b);
+            h.leftStick(0, 0);
+            h.run(() =>
+            {
+                StartMenu.Visible = StartMenu.showOverview = StartMenu.showMilestones = false;
+                Menu.Visible = Menu.hasPressedA = true;
+                Menu.reset();
+            });
+            h.step(30, true);
+        }
+
+        // A until the conversation is over.
+        void talk()
+        {
+            for (int i = 0; i < 60 && !MissionControl.curCinema.done; i++) h.tap(Pad.A);
+            Assert.True(MissionControl.curCinema.done);
+        }
+
+        // Like h.stepUntil, drawing only every tenth frame.
+        bool until(Func<bool> cond, int max)
+        {
+            for (int i = 0; i < max && !cond(); i += 10) h.step(10, true);
+            return cond();
+        }
+
+        // The text of the alert on screen.
+        string alert()
+        {
+            MsgBox box = GameHarness.get<MsgBox>(field, "alertBox");
+            var lines = GameHarness.get<List<string>>(box, "finalLines") ?? GameHarness.get<List<string>>(box, "lines");
+            return string.Join("|", lines);
+        }
+
+        void stick(float x, float y) { h.leftStick(x, y); h.step(); h.leftStick(0, 0); h.step(20, true); }
+
+        // Brands n passers-by as the player does, to kill themselves with the weapon.
+        List<Person> brandToDie(int n, string weapon)
+        {
+            return h.run(() =>
+            {
+                var people = field.grid.SelectMany(t => t.getPop()).Where(p => p.alive && !p.branded && !p.indoors).Take(n).ToList();
+                foreach (Person p in people)
+                    p.brand(new List<string> { "kill self " + weapon }, new List<string> { "kill self#0" }, true);
+                return people;
+            });
+        }
+
+        // The run's first milestone opens the milestones screen (it may be earned in any test); A closes it.
+        void closeMilestones()
+        {
+            h.step(2, true);
+            if (StartMenu.showMilestones) h.tap(Pad.A);
+            Assert.True(until(() => !StartMenu.Visible, 60));
+        }
+
+        [Fact]
+        public void newGameStartsFirstMission()
+        {
+            toMenu();
+            Assert.Equal(1, Menu.selected);
+            h.tap(Pad.A);
+            h.step();
+            Assert.True(h.get<MovieCinema>("LydiaCinema").playing);
+            Assert.True(until(() => !Menu.Visible, 200));
+            h.tap(Pad.Start);
+            Assert.False(h.get<MovieCinema>("LydiaCinema").playing);
+
+            Assert.Equal("First Things First", cur.title);
+            Person stranger = cur.missionPeople[0];
+            Vector2 start = stranger.getPosition();
+            Assert.True(until(() => MissionControl.curCinema != null, 400));
+            Assert.NotEqual(start, stranger.getPosition());
+            Assert.Equal(5, MissionControl.curCinema.lineCount());
+            Assert.Equal("Hello, Lydia.", MissionControl.curCinema.getCurLine(0).getText());
+            Assert.True(field.playingCinematic);
+            h.step();
+            Assert.True(MissionControl.dialogBox.visible);
+        }
+
+        [Fact]
+        public void finishedMissionStartsNextAndSaves()
+        {
+            Mission first = h.startMission(0);
+            Assert.True(until(() => MissionControl.curCinema != null, 400));
+            talk();
+            Assert.True(until(() => !first.missionPeople[0].alive, 60)); // told to shoot himself
+            Assert.Equal("Cause 3 deaths.", first.makeString()[0]);
+            Assert.True(until(() => first.phase == 4, 420)); // Darius calls
+            talk();
+            h.step();
+            Assert.True(first.assigned);
+            Assert.True(field.paused && StartMenu.showOverview);
+            for (int i = 0; i < 4; i++) { h.tap(Pad.A); h.step(20, true); }
+            Assert.True(until(() => !field.paused && !StartMenu.Visible, 60));
+
+            brandToDie(3, "wPistol");
+            Assert.True(h.stepUntil(() => cur != first, 30));
+            Assert.True(MissionControl.shouldSave);
+            Assert.True(MissionControl.completed[0]);
+            Assert.Equal(1, MissionControl.latestMission);
+            Assert.Equal("Drinking Games", cur.title);
+            Assert.Single(MissionControl.curMissions);
+        }
+
+        [Fact]
+        public void failedMissionRestarts()
+        {
+            Mission m = h.startMission(4); // Killing the Killer: Cynthia Preston must live until Larry is dead
+            for (int i = 0; i < 3; i++) { h.step(2, true); talk(); }
+            h.step(2, true);
+            Assert.True(m.assigned && !field.playingCinematic);
+            Person cynthia = m.missionPeople[0];
+            h.run(() => cynthia.brand(new List<string> { "kill self wPistol" }, new List<string> { "kill self#0" }, true));
+            Assert.True(h.stepUntil(() => !cynthia.alive, 30));
+            h.step();
+            Assert.Equal("Mission Failed!|Cynthia Preston is dead.|", alert());
+            Assert.Same(m, cur);
+            Assert.True(until(() => cur != m, 300));
+            Assert.Equal(4, cur.myIndex);
+            Assert.Single(MissionControl.curMissions);
+            Assert.False(cur.getObjs()[1].isComplete());
+            h.step();
+            Assert.True(field.playingCinematic);
+            Assert.Equal("Calling Darius...", MissionControl.curCinema.getCurLine(0).getText());
+            Assert.False(MissionControl.curCinema.done);
+        }
+
+        [Fact]
+        public void phoneResetsMission()
+        {
+            Mission m = h.startMission(1); // Drinking Games: two deaths by bottle
+            brandToDie(1, "wBottle");
+            h.step(10, true);
+            closeMilestones();
+            Assert.Equal(1, m.getObjs()[0].count);
+            h.tap(Pad.DPadUp);
+            Assert.True(field.phone.Visible && field.paused);
+            h.tap(Pad.A); // Darius
+            h.step(20, true);
+            h.tap(Pad.DPadDown); // Call, Reset Mission
+            h.tap(Pad.A);
+            h.step();
+            Assert.False(field.phone.Visible || field.paused);
+            Assert.NotSame(m, cur);
+            Assert.Equal(1, cur.myIndex);
+            Assert.Equal(2, cur.getObjs()[0].count);
+        }
+
+        [Fact]
+        public void callingDariusCompletesContact()
+        {
+            Mission m = h.startMission(5);
+            Assert.Equal("Call Darius", m.makeString()[0]);
+            h.tap(Pad.DPadUp);
+            h.tap(Pad.A); // Darius
+            h.tap(Pad.A); // Call
+            Assert.True(m.isFinished());
+            Assert.False(field.phone.Visible);
+            Assert.Equal("Lab Safety", cur.title);
+            Assert.True(MissionControl.shouldSave);
+            h.step();
+            Assert.True(field.playingCinematic);
+            Assert.Equal("Calling Darius...", MissionControl.curCinema.getCurLine(0).getText());
+        }
+
+        [Fact]
+        public void eventsCountTowardsObjectives()
+        {
+            // Interrogation: a passer-by branded as the brand menu writes it questions Arnold Paul.
+            Mission m = h.startMission(14);
+            talk();
+            Person arnold = m.missionPeople[0];
+            h.run(() => field.grid[arnold.getTileInfo().Number].getPop().First(p => !p.branded && !m.missionPeople.Contains(p)).brand(
+                new List<string> { "target 0#0", "wait forTarget", "kill target wInterrogation", "wait #4000", "detarget" },
+                new List<string> { "interrogate target#0" }, true));
+            Assert.True(until(() => m.getObjs()[0].isComplete(), 600));
+            Assert.False(m.getObjs()[1].isComplete());
+            // Rip: the janitor's intention to interrogate.
+            Assert.False(m.getObjs()[4].isComplete());
+            h.run(() => field.character.rip(m.missionPeople[4]));
+            Assert.True(m.getObjs()[4].isComplete());
+
+            // Death: Richard Parson's, and no one else's.
+            m = h.startMission(6);
+            h.run(() => m.missionPeople[0].brand(new List<string> { "kill self wPistol" }, new List<string> { "kill self#0" }, true));
+            Assert.True(until(() => !m.missionPeople[0].alive, 30));
+            Assert.True(m.getObjs()[0].isComplete());
+            Assert.False(m.getObjs()[1].isComplete());
+
+            // Brand: The Toxin counts the player's brands.
+            m = h.startMission(16);
+            Assert.Equal("Brand 5 people", m.makeString()[0]);
+            brandToDie(1, "wPistol");
+            Assert.Equal("Brand 4 people", m.makeString()[0]);
+        }
+
+        [Fact]
+        public void finishedMissionIsSavedAndContinued()
+        {
+            string save = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Hypno", "SaveData", "saveData.xml");
+            Func<List<string>> saved = () => { using (var f = File.OpenRead(save)) return (List<string>)new XmlSerializer(typeof(List<string>)).Deserialize(f); };
+            if (File.Exists(save)) File.Delete(save);
+            Guide.SimulateTrialMode = false;
+            try
+            {
+                h.startMission(2); // Outdoor Fun: two deaths by knife, two by bat
+                brandToDie(2, "wKnife");
+                h.step(20, true); // not four at once: that earns a milestone
+                closeMilestones();
+                brandToDie(2, "wBat");
+                closeMilestones();
+                Assert.True(until(() => cur.myIndex == 3, 60)); // Boredom Sinks In
+                Assert.True(until(() => File.Exists(save) && saved()[0] == "3", 30));
+                Assert.All(saved().GetRange(11, 6), b => bool.Parse(b)); // cowardWeapons: always six
+
+                // Pause menu: Quit, then Yes.
+                h.tap(Pad.Start);
+                h.step(20, true);
+                stick(0, -1);
+                h.tap(Pad.A);
+                stick(0, -1);
+                h.tap(Pad.A);
+                Assert.True(until(() => Menu.Visible, 120));
+                h.step(10, true);
+                Assert.True(Menu.canContinue);
+                Assert.Equal(0, Menu.selected);
+                Assert.Equal(3, Menu.curMission); // "4. Killing the Killer"
+
+                // Mission Select lists it; replaying an earlier mission keeps the progress saved.
+                stick(0, -1);
+                stick(0, -1);
+                h.tap(Pad.A);
+                Assert.Equal(3, GameHarness.get<int>(typeof(Menu), "selectedMission"));
+                stick(-1, 0);
+                stick(-1, 0);
+                h.tap(Pad.A);
+                Assert.True(until(() => !Menu.Visible, 120));
+                Assert.Equal("Drinking Games", cur.title);
+                brandToDie(2, "wBottle");
+                Assert.True(until(() => cur.myIndex == 2, 60));
+                h.step(10, true);
+                Assert.Equal("3", saved()[0]);
+            }
+            finally
+            {
+                Guide.SimulateTrialMode = true;
+                if (File.Exists(save)) File.Delete(save);
+                toMenu();
+            }
+        }
+
+        [Fact]
+        public void distractionDoneIsRememberedAndLeavesNoTargets()
+        {
+            Mission m = h.startMission(28);
+            talk();
+            h.step();
+            Assert.NotEmpty(MissionControl.missionTargets.getSubList());
+            h.run(() =>
+            {
+                foreach (Person p in m.missionPeople.Take(3))
+                    p.brand(new List<string> { "kill self wPistol" }, new List<string> { "kill self#0" }, true);
+            });
+            Assert.True(until(() => cur != m, 60));
+            Assert.Equal(9, cur.myIndex);
+            Assert.Equal(9, MissionControl.latestMission);
+            Assert.True(MissionControl.completedDistraction);
+            Assert.Equal("distraction", MissionControl.getSave().Last());
+            Assert.Empty(MissionControl.missionTargets.getSubList().Select(n => n.Name));
+        }
+    }
+}
