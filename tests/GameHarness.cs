@@ -50,6 +50,7 @@ namespace Hypno.Tests
         object platform;
         Action pump;
         Action<GameTime> update, draw;
+        Action newGameMilestones;
         Process xvfb, wm;
         Shot shot;
         readonly BlockingCollection<Action> jobs = new BlockingCollection<Action>();
@@ -79,6 +80,7 @@ namespace Hypno.Tests
             {
                 game = new Game1();
                 game.RunOneFrame(); // Initialize, LoadContent and a first frame with no pad
+                newGameMilestones = statics(typeof(Advancement), typeof(Player));
                 time = get<GameTime>(game, "_gameTime");
                 time = new GameTime(time.TotalGameTime, time.ElapsedGameTime);
                 SDL_ShowWindow(game.Window.Handle);
@@ -92,6 +94,17 @@ namespace Hypno.Tests
                 game.Components.Add(shot = new Shot(game));
                 pump();
             });
+        }
+
+        // Puts back the statics of these types as they are now, collections as copies.
+        // (A type initializer can't be run again: invoking it only makes sure it has run.)
+        static Action statics(params Type[] types)
+        {
+            var saved = new List<(FieldInfo f, object v)>();
+            foreach (Type t in types)
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static))
+                    if (!f.IsLiteral && !f.IsInitOnly) saved.Add((f, f.GetValue(null)));
+            return () => saved.ForEach(s => s.f.SetValue(null, s.v is System.Collections.ICollection ? Activator.CreateInstance(s.v.GetType(), s.v) : s.v));
         }
 
         // For native code (SDL, OpenAL) and for child processes.
@@ -141,7 +154,8 @@ namespace Hypno.Tests
         }
 
         // Quits to the main menu the way the pause menu does (Menu.reset: a new field), then starts
-        // mission n as the menu does, and steps until it is in play.
+        // mission n as the menu does, and steps until it is in play. Milestones and their progress
+        // are those of a new game without a save: none earned, no deaths counted.
         public Mission startMission(int n)
         {
             foreach (Pad b in Enum.GetValues(typeof(Pad))) release(b);
@@ -150,6 +164,11 @@ namespace Hypno.Tests
             {
                 StartMenu.Visible = StartMenu.showOverview = StartMenu.showMilestones = false;
                 set(typeof(StartMenu), "fadingOut", false);
+                newGameMilestones();
+                StartMenu.firstTime = false;
+                StartMenu.justUnlocked = Vector2.Zero;
+                StartMenu.justUnlockedTimer = 0;
+                StartMenu.selectedMilestone = new Vector2(1, 1);
                 Menu.Visible = true;
                 Menu.hasPressedA = true;
                 Menu.reset();
