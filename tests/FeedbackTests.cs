@@ -151,7 +151,10 @@ namespace Hypno.Tests
                 setEmotions(0, 0, 0, 0);
                 Advancement.alertQ.Clear();
                 int chimes = cues("milestone");
-                foreach (Person p in onScreen().Where(p => p.trait != "Coward" && p.getTileInfo().Building != "asylum").Take(4)) // four deaths at once
+                List<Person> four = field.grid.SelectMany(t => t.getPop()) // anywhere: a screenful may hold fewer than four
+                    .Where(p => p.alive && !p.indoors && !p.branded && p.trait != "Coward" && p.getTileInfo().Building != "asylum").Take(4).ToList();
+                Assert.Equal(4, four.Count);
+                foreach (Person p in four) // four deaths at once
                     p.brand(new List<string> { "kill self wPistol" }, new List<string> { "kill self#0" }, true);
 
                 Assert.True(h.stepUntil(() => Player.depravity == 1, 10));
