@@ -51,17 +51,6 @@ namespace Hypno.Tests
             return GameHarness.get<IList>(engine, "ActiveCues").Cast<Cue>().Count(c => c.Name == name);
         }
 
-        // Milestone state (Player's emotions, Advancement, StartMenu's marks, the save request), to put back.
-        static Action saveMilestones()
-        {
-            var fields = new List<FieldInfo>(typeof(Advancement).GetFields(BindingFlags.Public | BindingFlags.Static));
-            foreach (string n in new[] { "depravity", "hatred", "rage", "anguish" }) fields.Add(typeof(Player).GetField(n));
-            foreach (string n in new[] { "firstTime", "justUnlocked", "selectedMilestone" }) fields.Add(typeof(StartMenu).GetField(n));
-            fields.Add(typeof(MissionControl).GetField("shouldSave"));
-            var values = fields.Select(f => f.GetValue(null)).Select(v => v is ICollection ? Activator.CreateInstance(v.GetType(), v) : v).ToList();
-            return () => { for (int i = 0; i < fields.Count; i++) fields[i].SetValue(null, values[i]); };
-        }
-
         static void setEmotions(int depravity, int hatred, int rage, int anguish)
         {
             Player.depravity = depravity; Player.hatred = hatred; Player.rage = rage; Player.anguish = anguish;
@@ -109,7 +98,7 @@ namespace Hypno.Tests
         [Fact]
         public void deathShowsKillPicturePlaysSoundAndRumbles()
         {
-            Action restore = saveMilestones();
+            Action restore = GameHarness.statics(typeof(Advancement), typeof(Player), typeof(StartMenu));
             try
             {
                 h.startMission(1);
@@ -143,7 +132,7 @@ namespace Hypno.Tests
         [Fact]
         public void milestoneEarnedAndAnnounced()
         {
-            Action restore = saveMilestones();
+            Action restore = GameHarness.statics(typeof(Advancement), typeof(Player), typeof(StartMenu));
             try
             {
                 h.startMission(1);
@@ -178,7 +167,7 @@ namespace Hypno.Tests
         [Fact]
         public void milestoneRules()
         {
-            Action restore = saveMilestones();
+            Action restore = GameHarness.statics(typeof(Advancement), typeof(Player), typeof(StartMenu));
             try
             {
                 h.startMission(1);

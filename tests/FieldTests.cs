@@ -82,13 +82,6 @@ namespace Hypno.Tests
         static bool near(Color a, Color b) { return Math.Abs(a.R - b.R) + Math.Abs(a.G - b.G) + Math.Abs(a.B - b.B) < 12; }
 
         // Static value fields of the given types, to put back after a test.
-        static Action keepStatics(params Type[] types)
-        {
-            var saved = types.SelectMany(t => t.GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static))
-                .Where(f => f.FieldType.IsValueType && !f.IsLiteral && !f.IsInitOnly).Select(f => (f, v: f.GetValue(null))).ToList();
-            return () => saved.ForEach(s => s.f.SetValue(null, s.v));
-        }
-
         [Fact]
         public void leftStickWalksLydiaAndCameraFollows()
         {
@@ -160,7 +153,7 @@ namespace Hypno.Tests
         [Fact]
         public void yBrandsUpToFourIntentionsThatAreCarriedOut()
         {
-            Action restore = keepStatics(typeof(Advancement), typeof(Player));
+            Action restore = GameHarness.statics(typeof(Advancement), typeof(Player));
             try
             {
                 start();
@@ -236,7 +229,7 @@ namespace Hypno.Tests
         [Fact]
         public void rightShoulderSurveysWithStickTriggersAndOverlays()
         {
-            Action restore = keepStatics(typeof(Player));
+            Action restore = GameHarness.statics(typeof(Player));
             try
             {
                 start();

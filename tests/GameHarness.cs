@@ -98,7 +98,7 @@ namespace Hypno.Tests
 
         // Puts back the statics of these types as they are now, collections as copies.
         // (A type initializer can't be run again: invoking it only makes sure it has run.)
-        static Action statics(params Type[] types)
+        public static Action statics(params Type[] types)
         {
             var saved = new List<(FieldInfo f, object v)>();
             foreach (Type t in types)
