@@ -38,7 +38,6 @@ namespace Hypno
         public static MsgBox dialogPortrait = new MsgBox(new Vector2(0, 0), 150, null, false, true);
         public static MsgBox dialogAffirm = new MsgBox(new Vector2(0, 0), 150, null, false, true);
 
-        private const string ANY_TARGET = "%2Any Mission Target";
         private static Random random = new Random();
         private static int curLine = 0;
         private static int shownLine = -1;
@@ -81,7 +80,7 @@ namespace Hypno
             fieldRef = field;
             spawnMissions(field);
 
-            if (failFlag >= 0 && failFlag < curMissions.Count)
+            if (failFlag >= 0)
                 fail(curMissions[failFlag], field);
             failFlag = -1;
 
@@ -118,18 +117,26 @@ namespace Hypno
         // Place in the story: 0..8, 27, 28, 9..26.
         private static int storyOrder(int n)
         {
-            return n >= 27 ? n - 18 : n > 8 ? n + 2 : n;
+            if (n >= 27)
+                return n - 18;
+            else if (n > 8)
+                return n + 2;
+            else
+                return n;
         }
 
         private static void spawnMissions(DrawingField field)
         {
             for (int i = 0; i < available.Length; i++)
             {
-                if (available[i] && !completed[i] && !curMissions.Exists(m => m.myIndex == i))
+                bool running = false;
+                foreach (Mission m in curMissions)
+                    if (m.myIndex == i) running = true;
+                if (available[i] && !completed[i] && !running)
                 {
-                    curMissions.RemoveAll(m => m.myIndex == -1);
-                    Mission created = MissionDatabase.getMission(i, field);
-                    if (created != null) curMissions.Add(created);
+                    for (int k = curMissions.Count - 1; k >= 0; k--)
+                        if (curMissions[k].myIndex == -1) curMissions.RemoveAt(k);
+                    curMissions.Add(MissionDatabase.getMission(i, field));
                 }
             }
             if (curMissions.Count == 0) curMissions.Add(new Mission(-1, ""));
@@ -160,12 +167,20 @@ namespace Hypno
         {
             m.assigned = true;
             if (announce)
-                field.newAlert(new List<string> { "New Mission", m.title }, false);
+            {
+                List<string> alert = new List<string>();
+                alert.Add("New Mission");
+                alert.Add(m.title);
+                field.newAlert(alert, false);
+            }
         }
 
         public static void failMessage(Mission m, string reason, DrawingField field)
         {
-            field.newAlert(new List<string> { "Mission Failed!", reason }, true);
+            List<string> alert = new List<string>();
+            alert.Add("Mission Failed!");
+            alert.Add(reason);
+            field.newAlert(alert, true);
         }
 
         public static void fail(Mission m, DrawingField field)
@@ -176,26 +191,25 @@ namespace Hypno
                     field.grid[p.getTileInfo().Number].getPop().Remove(p);
                 removeMissionTarget(p);
             }
-            missionTargets.getSubList().Remove(missionTargets.findNode(ANY_TARGET));
+            missionTargets.getSubList().Remove(missionTargets.findNode("%2Any Mission Target"));
             MissionDatabase.clearMission(m, field);
             field.playingCinematic = false;
             field.setCameraTarget(null);
             int index = curMissions.IndexOf(m);
             curMissions.Remove(m);
-            Mission fresh = MissionDatabase.getMission(m.myIndex, field);
-            if (fresh != null) curMissions.Insert(index, fresh);
+            curMissions.Insert(index, MissionDatabase.getMission(m.myIndex, field));
         }
 
         public static Person createPerson(int row, int col, Vector2 position, DrawingField field)
         {
-            return new Person(position, field.findTile(row, col).getInfo(), random.Next());
+            return new Person(position, field.findTile(row, col).getInfo(), random.Next(1, 1000000));
         }
 
         public static void addMissionTargets(Person p)
         {
             if (!missionTargetsList.Contains(p)) missionTargetsList.Add(p);
             missionTargets.addOption(new IntentionNode(p.getName()));
-            missionTargets.addOption(new IntentionNode(ANY_TARGET));
+            missionTargets.addOption(new IntentionNode("%2Any Mission Target"));
         }
 
         public static void removeMissionTarget(Person p)
@@ -218,31 +232,31 @@ namespace Hypno
 
         public static void recordDeath(Person victim, Person doer, string method, bool suicide)
         {
-            foreach (Mission m in curMissions.ToList())
+            foreach (Mission m in curMissions)
                 m.recordDeath(victim, doer, method, suicide);
         }
 
         public static void recordInterrogation(Person target, Person doer)
         {
-            foreach (Mission m in curMissions.ToList())
+            foreach (Mission m in curMissions)
                 m.recordInterrogation(target, doer);
         }
 
         public static void recordRip(Person p, string intent)
         {
-            foreach (Mission m in curMissions.ToList())
+            foreach (Mission m in curMissions)
                 m.recordRip(p, intent);
         }
 
         public static void recordCall(string contact)
         {
-            foreach (Mission m in curMissions.ToList())
+            foreach (Mission m in curMissions)
                 if (m.contact == contact) m.recordCall();
         }
 
         public static void recordBrand(Person p)
         {
-            foreach (Mission m in curMissions.ToList())
+            foreach (Mission m in curMissions)
                 m.recordBrand(p);
         }
 
@@ -283,7 +297,7 @@ namespace Hypno
             }
 
             int target = showing ? curCinema.followPeek() : -1;
-            if (target >= 0 && target < curMissions[0].missionPeople.Count)
+            if (target >= 0)
             {
                 field.setCameraTarget(curMissions[0].missionPeople[target]);
                 following = true;

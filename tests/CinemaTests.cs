@@ -44,7 +44,9 @@ namespace Hypno.Tests
         public void conversationAdvancesWithA()
         {
             Mission m = h.startMission(0);
+            var from = m.missionPeople[0].getPosition();
             for (int i = 0; i < 60 && !MissionControl.dialogBox.visible; i++) h.step(10, true); // the stranger walks up
+            Assert.NotEqual(from, m.missionPeople[0].getPosition());
             Cinematic talk = MissionControl.curCinema;
             Assert.True(MissionControl.dialogBox.isAnimating());
             h.tap(Pad.A); // finishes the typing, stays on the line
@@ -101,8 +103,12 @@ namespace Hypno.Tests
             h.step(2);
             Assert.True(MissionControl.missionBox.visible);
             Assert.Equal(new[] { "Outdoor Fun", "Cause 2 deaths using a knife", "Cause 2 deaths using a bat" }, hud());
-            h.run(() => { MissionControl.recordDeath(null, null, "wKnife", false); MissionControl.recordDeath(null, null, "wKnife", false); });
-            h.step(2);
+            h.run(() =>
+            {
+                foreach (Person p in playField.grid.SelectMany(t => t.getPop()).Where(p => p.alive && !p.indoors && !p.branded).Take(2).ToList())
+                    p.brand(new List<string> { "kill self wKnife" }, new List<string> { "kill self#0" }, true);
+            });
+            Assert.True(h.stepUntil(() => hud().Count() == 2, 60));
             Assert.Equal(new[] { "Outdoor Fun", "Cause 2 deaths using a bat" }, hud());
         }
 

@@ -51,22 +51,29 @@ namespace Hypno.Tests
             return GameHarness.get<IList>(engine, "ActiveCues").Cast<Cue>().Count(c => c.Name == name);
         }
 
-        static void setEmotions(int depravity, int hatred, int rage, int anguish)
+        void setEmotions(int depravity, int hatred, int rage, int anguish)
         {
-            Player.depravity = depravity; Player.hatred = hatred; Player.rage = rage; Player.anguish = anguish;
-            Advancement.consecutiveDeathCount = Advancement.consecutiveSuicideCount = Advancement.totalDeaths = Advancement.totalSuicides = 0;
-            Advancement.depravityProgress = Advancement.hatredProgress = Advancement.rageProgress = Advancement.anguishProgress = 0;
+            h.run(() =>
+            {
+                Player.depravity = depravity; Player.hatred = hatred; Player.rage = rage; Player.anguish = anguish;
+                Advancement.consecutiveDeathCount = Advancement.consecutiveSuicideCount = Advancement.totalDeaths = Advancement.totalSuicides = 0;
+                Advancement.depravityProgress = Advancement.hatredProgress = Advancement.rageProgress = Advancement.anguishProgress = 0;
+            });
         }
 
         [Fact]
         public void cellphoneCallsAndReleasesHeld()
         {
             Mission m = h.startMission(3);
+            Assert.Equal("Call Darius", m.makeString()[0]);
             h.step(30, true);
             DrawingField f = field;
             List<Person> people = onScreen().GroupBy(p => p.getName().Split(' ')[0]).Select(g => g.First()).Take(2).ToList();
-            foreach (Person p in people) // branded with Call, as the brand menu writes it
-                p.brand(new List<string> { "wait hold", "goto Home" }, new List<string> { "wait#0" }, true);
+            h.run(() =>
+            {
+                foreach (Person p in people) // branded with Call, as the brand menu writes it
+                    p.brand(new List<string> { "wait hold", "goto Home" }, new List<string> { "wait#0" }, true);
+            });
             h.step(5, true);
             string contact(Person p) { string[] n = p.getName().Split(' '); return n[0] + " " + n[1].Substring(0, 1) + "."; }
             bool held(Person p) { return GameHarness.get<string>(p, "wait") == "hold"; }
@@ -92,7 +99,11 @@ namespace Hypno.Tests
             h.tap(Pad.DPadUp);
             call(); // Darius
             Assert.True(m.getObjs()[0].isComplete());
+            Assert.False(f.phone.Visible);
             Assert.Equal(4, MissionControl.curMissions[0].myIndex);
+            h.step();
+            Assert.True(f.playingCinematic);
+            Assert.Equal("Calling Darius...", MissionControl.curCinema.getCurLine(0).getText());
         }
 
         [Fact]
@@ -107,10 +118,13 @@ namespace Hypno.Tests
                 DrawingField f = field;
                 List<Person> pair = onScreen().GroupBy(p => p.getTileInfo().Number).First(g => g.Count() >= 2).Take(2).ToList();
                 Person killer = pair[0], victim = pair[1];
-                killer.setPosition(victim.getPosition());
-                victim.stop();
-                killer.brand(new List<string> { "kill target wPistol" }, new List<string> { "kill target#0" }, true);
-                killer.setTarget(victim);
+                h.run(() =>
+                {
+                    killer.setPosition(victim.getPosition());
+                    victim.stop();
+                    killer.brand(new List<string> { "kill target wPistol" }, new List<string> { "kill target#0" }, true);
+                    killer.setTarget(victim);
+                });
                 int shots = cues("gunshot");
 
                 Assert.True(h.stepUntil(() => victim.getSpcBox() != null, 10));
@@ -126,7 +140,7 @@ namespace Hypno.Tests
                 h.step(30, true);
                 Assert.Equal(0, Rumble.timeLeft);
             }
-            finally { restore(); }
+            finally { h.run(restore); }
         }
 
         [Fact]
@@ -138,13 +152,16 @@ namespace Hypno.Tests
                 h.startMission(1);
                 h.step(60, true);
                 setEmotions(0, 0, 0, 0);
-                Advancement.alertQ.Clear();
+                h.run(() => Advancement.alertQ.Clear());
                 int chimes = cues("milestone");
                 List<Person> four = field.grid.SelectMany(t => t.getPop()) // anywhere: a screenful may hold fewer than four
                     .Where(p => p.alive && !p.indoors && !p.branded && p.trait != "Coward" && p.getTileInfo().Building != "asylum").Take(4).ToList();
                 Assert.Equal(4, four.Count);
-                foreach (Person p in four) // four deaths at once
-                    p.brand(new List<string> { "kill self wPistol" }, new List<string> { "kill self#0" }, true);
+                h.run(() =>
+                {
+                    foreach (Person p in four) // four deaths at once
+                        p.brand(new List<string> { "kill self wPistol" }, new List<string> { "kill self#0" }, true);
+                });
 
                 Assert.True(h.stepUntil(() => Player.depravity == 1, 10));
                 Assert.Equal(chimes + 1, cues("milestone"));
@@ -160,7 +177,7 @@ namespace Hypno.Tests
                 Assert.True(h.stepUntil(() => (alert = GameHarness.get<MsgBox>(field, "alertBox")) != null && text(alert).Contains("#@newmilestone"), 600));
                 Assert.Equal("#@newmilestone|Simultaneous Release|", text(alert));
             }
-            finally { restore(); }
+            finally { h.run(restore); }
         }
 
         // Each milestone asks for what its description says.
@@ -173,7 +190,7 @@ namespace Hypno.Tests
                 h.startMission(1);
                 DrawingField f = field;
                 Person person(string name) { Person p = MissionControl.createPerson(1, 1, new Vector2(10, 0), f); p.setName(name, "m"); return p; }
-                Person doer = person("Tom Smith");
+                Person doer = h.run(() => person("Tom Smith"));
 
                 setEmotions(1, 3, 2, 1); // Familicide: cause someone to kill a family member
                 h.run(() => Advancement.RecordDeath(person("Paul Jones"), doer, "wKnife", false));
@@ -187,7 +204,7 @@ namespace Hypno.Tests
                 h.run(() => { for (int i = 0; i < 7; i++) { Person p = person("Paul Jones"); Advancement.RecordDeath(p, p, "wPistol", true); } });
                 Assert.Equal(4, Player.anguish);
             }
-            finally { restore(); }
+            finally { h.run(restore); }
         }
 
         [Fact]
@@ -243,7 +260,7 @@ namespace Hypno.Tests
             Assert.True(alert.visible);
             Assert.Equal("New Mission|The Eyes|", text(alert));
 
-            m.countDown = 25100; // five minutes on, the courier is about to leave
+            h.run(() => m.countDown = 25100); // five minutes on, the courier is about to leave
             h.step(10, true);
             Assert.Equal(4, m.phase);
             Assert.True(h.stepUntil(() => text(GameHarness.get<MsgBox>(f, "alertBox")).StartsWith("Mission Update"), 500));

@@ -81,7 +81,6 @@ namespace Hypno.Tests
 
         static bool near(Color a, Color b) { return Math.Abs(a.R - b.R) + Math.Abs(a.G - b.G) + Math.Abs(a.B - b.B) < 12; }
 
-        // Static value fields of the given types, to put back after a test.
         [Fact]
         public void leftStickWalksLydiaAndCameraFollows()
         {
@@ -147,7 +146,7 @@ namespace Hypno.Tests
                 h.tap(Pad.A); // Travel
                 Assert.Contains(places[2].Name, menuColumns()[2]);
             }
-            finally { MissionControl.intentList.Clear(); MissionControl.intentList.AddRange(intents); }
+            finally { h.run(() => { MissionControl.intentList.Clear(); MissionControl.intentList.AddRange(intents); }); }
         }
 
         [Fact]
@@ -190,7 +189,7 @@ namespace Hypno.Tests
                 Assert.Equal(deaths + 1, Advancement.totalDeaths);
                 Assert.Equal(suicides + 1, Advancement.totalSuicides);
             }
-            finally { restore(); }
+            finally { h.run(restore); }
         }
 
         [Fact]
@@ -234,7 +233,7 @@ namespace Hypno.Tests
             {
                 start();
                 h.triggers(0, 0);
-                Player.anguish = Player.rage = 0;
+                h.run(() => Player.anguish = Player.rage = 0);
                 h.tap(Pad.RightShoulder);
                 h.step(60, true);
                 Assert.Equal(2, field.cameraMode);
@@ -258,8 +257,7 @@ namespace Hypno.Tests
                 Func<Color> bannerShown = () => h.screenshot()[banner.Y * Game1.screenWidth + banner.X];
                 h.tap(Pad.A); // no milestones: no overlays
                 Assert.Equal(0, field.overlayMode);
-                Player.anguish = 3;
-                Player.rage = 4;
+                h.run(() => { Player.anguish = 3; Player.rage = 4; });
                 h.tap(Pad.A);
                 Assert.Equal(1, field.overlayMode);
                 Assert.True(near(texColor("findweapons-overlay"), bannerShown()));
@@ -274,7 +272,7 @@ namespace Hypno.Tests
                 Assert.Equal(0, field.cameraMode);
                 Assert.Equal(field.baseScale, field.scale);
             }
-            finally { restore(); h.triggers(0, 0); }
+            finally { h.run(restore); h.triggers(0, 0); }
         }
     }
 }

@@ -54,6 +54,24 @@ namespace Hypno.Tests
             Assert.True(Math.Abs(seen.R - want.R) + Math.Abs(seen.G - want.G) + Math.Abs(seen.B - want.B) < 12, $"({x},{y}) {seen}, {texName} is {want}");
         }
 
+        static IList played() { return GameHarness.get<IList>(GameHarness.get<AudioEngine>(typeof(Sound), "engine"), "ActiveCues"); }
+
+        // Goes on through the movie's shots to its last, which Start ends as the game does; each shot has its picture.
+        // The cues played from the given count on, the music and the mission's phone ring aside.
+        string throughShots(int cuesBefore)
+        {
+            h.run(() =>
+            {
+                var images = GameHarness.get<Queue<string>>(cinema(), "images");
+                for (; ; cinema().next())
+                {
+                    Assert.True(field().tex.getTex(shot()) != null, shot());
+                    if (images.Count == 1) break;
+                }
+            });
+            return string.Join(" ", played().Cast<Cue>().Skip(cuesBefore).Select(c => c.Name).Where(n => !n.StartsWith("lydia_") && n != "phonering"));
+        }
+
         // A movie shows its subtitle in white letters at the bottom of the screen.
         static bool subtitleShows(Color[] screen)
         {
@@ -93,7 +111,7 @@ namespace Hypno.Tests
         {
             try
             {
-                Guide.SimulateTrialMode = false;
+                h.run(() => Guide.SimulateTrialMode = false);
                 toMenu();
                 h.run(() => { Menu.canContinue = true; Menu.setCurMission(9); }); // as a save at "8. The Eyes" leaves it
                 stick(0, -1, 40);
@@ -111,7 +129,7 @@ namespace Hypno.Tests
                 Assert.False(Menu.Visible);
                 Assert.Equal(27, MissionControl.curMissions[0].myIndex);
             }
-            finally { Guide.SimulateTrialMode = true; }
+            finally { h.run(() => Guide.SimulateTrialMode = true); }
         }
 
         [Fact]
@@ -126,15 +144,17 @@ namespace Hypno.Tests
             h.tap(Pad.Start);
             Assert.False(cinema().playing);
             h.step(2, true);
+            Assert.False(Menu.Visible);
             Assert.Equal(0, MissionControl.curMissions[0].myIndex);
             Assert.NotNull(field().tex.getTex("baseTexture"));
 
             try
             {
-                Guide.SimulateTrialMode = false;
+                h.run(() => Guide.SimulateTrialMode = false);
                 toMenu();
                 stick(0, -1, 10); // New Game, below Continue if there is a save
                 Assert.Equal(1, Menu.selected);
+                int before = played().Count;
                 h.tap(Pad.A);
                 Assert.Equal("lydia_intro", music().Name);
                 h.step(400, true);
@@ -143,19 +163,21 @@ namespace Hypno.Tests
                 Color[] screen = h.screenshot();
                 assertShows(screen, 640, 300, "lydia-1-1");
                 Assert.True(subtitleShows(screen));
+                Assert.Equal("crowd hanging bottle strangle hanging", throughShots(before));
                 h.tap(Pad.Start);
                 Assert.True(music().IsStopped);
                 h.step(2, true);
                 Assert.False(cinema().playing);
                 Assert.Equal(0, MissionControl.curMissions[0].myIndex);
             }
-            finally { Guide.SimulateTrialMode = true; }
+            finally { h.run(() => Guide.SimulateTrialMode = true); }
         }
 
         [Fact]
         public void missionTwentyFivePlaysLydiaTwo()
         {
             Mission m = h.startMission(25);
+            int before = played().Count;
             for (int i = 0; i < 30 && !cinema().playing; i++) { h.tap(Pad.A); h.step(5, true); } // Stephanie's call
             Assert.True(cinema().playing);
             Assert.Equal("lydia_middle", music().Name);
@@ -164,6 +186,7 @@ namespace Hypno.Tests
             Color[] screen = h.screenshot();
             assertShows(screen, 640, 300, "lydia-2-1");
             Assert.True(subtitleShows(screen));
+            Assert.Equal("cigarette needlecap knife breakingbottle", throughShots(before));
             h.tap(Pad.Start);
             Assert.False(cinema().playing);
             h.step(2, true);
@@ -183,11 +206,13 @@ namespace Hypno.Tests
                 m.phase = 7;
                 m.missionPeople[32].indoors = m.missionPeople[34].indoors = true;
             });
+            int before = played().Count;
             for (int i = 0; i < 30 && !cinema().playing; i++) { h.tap(Pad.A); h.step(5, true); } // her last call
             Assert.True(cinema().playing);
             Assert.Equal("lydia_ending", music().Name);
             h.step(90, true);
             assertShows(h.screenshot(), 640, 300, "lydia-3-1");
+            Assert.Equal("gun_immd gun_immd gun_immd gun_immd gun_immd gun_immd needlecap knife phonering2", throughShots(before));
             h.tap(Pad.Start);
             h.step(3, true);
             Assert.True(Menu.Visible);
@@ -200,38 +225,6 @@ namespace Hypno.Tests
             h.step(2, true);
             Assert.False(Menu.Visible);
             Assert.Equal(0, MissionControl.curMissions[0].myIndex);
-        }
-
-        [Fact]
-        public void movieShotsShowTheirPicturesAndPlayTheirCues()
-        {
-            string[] cues = { "", "crowd hanging bottle strangle hanging", "cigarette needlecap knife breakingbottle",
-                "gun_immd gun_immd gun_immd gun_immd gun_immd gun_immd needlecap knife phonering2" };
-            IList played = GameHarness.get<IList>(GameHarness.get<AudioEngine>(typeof(Sound), "engine"), "ActiveCues");
-            try
-            {
-                Guide.SimulateTrialMode = false;
-                for (int n = 1; n <= 3; n++)
-                {
-                    h.startMission(0);
-                    h.run(() => field().playMovie = n); // as New Game and missions 25 and 26 do
-                    int before = played.Count;
-                    h.step(1, true);
-                    h.run(() =>
-                    {
-                        var images = GameHarness.get<Queue<string>>(cinema(), "images");
-                        for (; ; cinema().next())
-                        {
-                            Assert.True(field().tex.getTex(shot()) != null, shot());
-                            if (images.Count == 1) break; // the last: Start ends it as the game does
-                        }
-                    });
-                    var names = played.Cast<Cue>().Skip(before).Select(c => c.Name).Where(s => !s.StartsWith("lydia_"));
-                    Assert.Equal(cues[n], string.Join(" ", names));
-                    h.tap(Pad.Start);
-                }
-            }
-            finally { Guide.SimulateTrialMode = true; }
         }
 
         [Fact]
@@ -265,14 +258,14 @@ namespace Hypno.Tests
             h.step(70, true);
             Assert.True(Menu.Visible);
             Assert.Empty(MissionControl.curMissions);
-            GameHarness.set(typeof(StartMenu), "fadingOut", false); // its fade ends in the next mission, which startMission skips
+            h.run(() => GameHarness.set(typeof(StartMenu), "fadingOut", false)); // its fade ends in the next mission, which startMission skips
         }
 
         [Fact]
         public void backShowsOverviewPages()
         {
             h.startMission(1);
-            StartMenu.overviewPage = 1;
+            h.run(() => StartMenu.overviewPage = 1);
             h.tap(Pad.Back);
             h.step(20, true);
             Assert.True(StartMenu.showOverview);
@@ -316,7 +309,7 @@ namespace Hypno.Tests
             finally
             {
                 h.key(Keys.Escape, false);
-                GameHarness.set(h.game, "_shouldExit", false);
+                h.run(() => GameHarness.set(h.game, "_shouldExit", false));
             }
         }
     }

@@ -57,12 +57,12 @@ namespace Hypno.Tests
 
         void stick(float x, float y) { h.leftStick(x, y); h.step(); h.leftStick(0, 0); h.step(20, true); }
 
-        // Brands n passers-by as the player does, to kill themselves with the weapon.
+        // Brands n passers-by as the player does, to kill themselves with the weapon (no cowards: their deaths count towards milestones).
         List<Person> brandToDie(int n, string weapon)
         {
             return h.run(() =>
             {
-                var people = field.grid.SelectMany(t => t.getPop()).Where(p => p.alive && !p.branded && !p.indoors).Take(n).ToList();
+                var people = field.grid.SelectMany(t => t.getPop()).Where(p => p.alive && !p.branded && !p.indoors && p.trait != "Coward").Take(n).ToList();
                 foreach (Person p in people)
                     p.brand(new List<string> { "kill self " + weapon }, new List<string> { "kill self#0" }, true);
                 return people;
@@ -78,31 +78,7 @@ namespace Hypno.Tests
         }
 
         [Fact]
-        public void newGameStartsFirstMission()
-        {
-            toMenu();
-            Assert.Equal(1, Menu.selected);
-            h.tap(Pad.A);
-            h.step();
-            Assert.True(h.get<MovieCinema>("LydiaCinema").playing);
-            Assert.True(until(() => !Menu.Visible, 200));
-            h.tap(Pad.Start);
-            Assert.False(h.get<MovieCinema>("LydiaCinema").playing);
-
-            Assert.Equal("First Things First", cur.title);
-            Person stranger = cur.missionPeople[0];
-            Vector2 start = stranger.getPosition();
-            Assert.True(until(() => MissionControl.curCinema != null, 400));
-            Assert.NotEqual(start, stranger.getPosition());
-            Assert.Equal(5, MissionControl.curCinema.lineCount());
-            Assert.Equal("Hello, Lydia.", MissionControl.curCinema.getCurLine(0).getText());
-            Assert.True(field.playingCinematic);
-            h.step();
-            Assert.True(MissionControl.dialogBox.visible);
-        }
-
-        [Fact]
-        public void finishedMissionStartsNextAndSaves()
+        public void finishedMissionStartsItsSuccessor()
         {
             Mission first = h.startMission(0);
             Assert.True(until(() => MissionControl.curCinema != null, 400));
@@ -171,29 +147,13 @@ namespace Hypno.Tests
         }
 
         [Fact]
-        public void callingDariusCompletesContact()
-        {
-            Mission m = h.startMission(5);
-            Assert.Equal("Call Darius", m.makeString()[0]);
-            h.tap(Pad.DPadUp);
-            h.tap(Pad.A); // Darius
-            h.tap(Pad.A); // Call
-            Assert.True(m.isFinished());
-            Assert.False(field.phone.Visible);
-            Assert.Equal("Lab Safety", cur.title);
-            Assert.True(MissionControl.shouldSave);
-            h.step();
-            Assert.True(field.playingCinematic);
-            Assert.Equal("Calling Darius...", MissionControl.curCinema.getCurLine(0).getText());
-        }
-
-        [Fact]
         public void eventsCountTowardsObjectives()
         {
             // Interrogation: a passer-by branded as the brand menu writes it questions Arnold Paul.
             Mission m = h.startMission(14);
             talk();
             Person arnold = m.missionPeople[0];
+            Assert.Contains("target 0#1", arnold.getIntentions()); // Arnold meets Richard, named by the index the mission got
             h.run(() => field.grid[arnold.getTileInfo().Number].getPop().First(p => !p.branded && !m.missionPeople.Contains(p)).brand(
                 new List<string> { "target 0#0", "wait forTarget", "kill target wInterrogation", "wait #4000", "detarget" },
                 new List<string> { "interrogate target#0" }, true));
@@ -219,12 +179,34 @@ namespace Hypno.Tests
         }
 
         [Fact]
+        public void rooftopSurveyShowsTheTilesPeople()
+        {
+            // Interrogation: from the apartments at (7,2) the guards Rupert Summs and Mark Huan are seen, from the offices at (7,5) two others.
+            Mission m = h.startMission(14);
+            talk();
+            // Surveillence, Rooftop Survey, as the brand menu writes it; from (7,2) only after Wait, Time, 30 seconds.
+            Person elsewhere = null;
+            h.run(() =>
+            {
+                Person at(int row, int col) { return field.findTile(row, col).getPop().First(q => q.alive && !q.indoors && !q.branded && !m.missionPeople.Contains(q)); }
+                elsewhere = at(1, 1);
+                elsewhere.brand(new List<string> { "enter", "goto Inside", "wait #4000", "survey", "goto Outside" }, new List<string> { "readtraits#0" }, true);
+                at(7, 2).brand(new List<string> { "wait #30000", "dummy", "enter", "goto Inside", "wait #4000", "survey", "goto Outside" }, new List<string> { "wait#0", "readtraits#2" }, true);
+            });
+            Assert.True(until(() => !elsewhere.getIntentions().Contains("survey"), 900));
+            Assert.DoesNotContain(m.missionPeople, p => p.drawPermaBox);
+            Assert.True(until(() => m.missionPeople[7].drawPermaBox, 2400));
+            Assert.True(m.missionPeople[8].drawPermaBox);
+            Assert.False(m.missionPeople[5].drawPermaBox || m.missionPeople[6].drawPermaBox);
+        }
+
+        [Fact]
         public void finishedMissionIsSavedAndContinued()
         {
             string save = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Hypno", "SaveData", "saveData.xml");
             Func<List<string>> saved = () => { using (var f = File.OpenRead(save)) return (List<string>)new XmlSerializer(typeof(List<string>)).Deserialize(f); };
             if (File.Exists(save)) File.Delete(save);
-            Guide.SimulateTrialMode = false;
+            h.run(() => Guide.SimulateTrialMode = false);
             try
             {
                 h.startMission(2); // Outdoor Fun: two deaths by knife, two by bat
@@ -235,7 +217,7 @@ namespace Hypno.Tests
                 closeMilestones();
                 Assert.True(until(() => cur.myIndex == 3, 60)); // Boredom Sinks In
                 Assert.True(until(() => File.Exists(save) && saved()[0] == "3", 30));
-                Assert.All(saved().GetRange(11, 6), b => bool.Parse(b)); // cowardWeapons: always six
+                Assert.Equal(new[] { "4", "4", "False", "False", "False", "False", "False", "False" }, saved().GetRange(9, 8)); // deaths, suicides and, always six, cowardWeapons
 
                 // Pause menu: Quit, then Yes.
                 h.tap(Pad.Start);
@@ -267,7 +249,7 @@ namespace Hypno.Tests
             }
             finally
             {
-                Guide.SimulateTrialMode = true;
+                h.run(() => Guide.SimulateTrialMode = true);
                 if (File.Exists(save)) File.Delete(save);
                 toMenu();
             }
