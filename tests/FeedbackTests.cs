@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Xunit;
@@ -69,11 +68,8 @@ namespace Hypno.Tests
             h.step(30, true);
             DrawingField f = field;
             List<Person> people = onScreen().GroupBy(p => p.getName().Split(' ')[0]).Select(g => g.First()).Take(2).ToList();
-            h.run(() =>
-            {
-                foreach (Person p in people) // branded with Call, as the brand menu writes it
-                    p.brand(new List<string> { "wait hold", "goto Home" }, new List<string> { "wait#0" }, true);
-            });
+            foreach (Person p in people) // branded with Call, as the brand menu writes it
+                h.run(() => p.brand(new List<string> { "wait hold", "goto Home" }, new List<string> { "wait#0" }, true));
             h.step(5, true);
             string contact(Person p) { string[] n = p.getName().Split(' '); return n[0] + " " + n[1].Substring(0, 1) + "."; }
             bool held(Person p) { return GameHarness.get<string>(p, "wait") == "hold"; }
@@ -157,11 +153,7 @@ namespace Hypno.Tests
                 List<Person> four = field.grid.SelectMany(t => t.getPop()) // anywhere: a screenful may hold fewer than four
                     .Where(p => p.alive && !p.indoors && !p.branded && p.trait != "Coward" && p.getTileInfo().Building != "asylum").Take(4).ToList();
                 Assert.Equal(4, four.Count);
-                h.run(() =>
-                {
-                    foreach (Person p in four) // four deaths at once
-                        p.brand(new List<string> { "kill self wPistol" }, new List<string> { "kill self#0" }, true);
-                });
+                h.run(() => four.ForEach(p => p.brand(new List<string> { "kill self wPistol" }, new List<string> { "kill self#0" }, true))); // four deaths at once
 
                 Assert.True(h.stepUntil(() => Player.depravity == 1, 10));
                 Assert.Equal(chimes + 1, cues("milestone"));

@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using Microsoft.Xna.Framework;
-using Microsoft.Xna.Framework.Graphics;
 using Xunit;
 
 namespace Hypno.Tests
@@ -68,19 +66,6 @@ namespace Hypno.Tests
 
         List<List<string>> menuColumns() { return GameHarness.get<List<List<string>>>(field.brand, "Intents"); }
 
-        Color texColor(string name)
-        {
-            return h.run(() =>
-            {
-                Texture2D t = field.tex.getTex(name);
-                Color[] px = new Color[t.Width * t.Height];
-                t.GetData(px);
-                return px[t.Height / 2 * t.Width + t.Width / 2];
-            });
-        }
-
-        static bool near(Color a, Color b) { return Math.Abs(a.R - b.R) + Math.Abs(a.G - b.G) + Math.Abs(a.B - b.B) < 12; }
-
         [Fact]
         public void leftStickWalksLydiaAndCameraFollows()
         {
@@ -95,7 +80,7 @@ namespace Hypno.Tests
             Assert.Equal(from.X, to.X);
             Assert.Equal(to - new Vector2(Game1.screenWidth, Game1.screenHeight) / field.scale / 2, field.camera);
             Color[] screen = h.screenshot();
-            Assert.True(near(texColor("person"), screen[Game1.screenHeight / 2 * Game1.screenWidth + Game1.screenWidth / 2]), "Lydia not at the centre");
+            Assert.True(GameHarness.near(h.texColor("person"), screen[Game1.screenHeight / 2 * Game1.screenWidth + Game1.screenWidth / 2]), "Lydia not at the centre");
         }
 
         [Fact]
@@ -213,7 +198,7 @@ namespace Hypno.Tests
             Vector2 pt = GameHarness.get<Vector2>(field, "selectedPt");
             Tile tile = GameHarness.get<Tile>(field, "selectedTile");
             Vector2 mark = (pt + tile.getPosition() - field.camera) * field.scale;
-            Assert.True(near(Color.Red, screen[(int)mark.Y * Game1.screenWidth + (int)mark.X]));
+            Assert.True(GameHarness.near(Color.Red, screen[(int)mark.Y * Game1.screenWidth + (int)mark.X]));
 
             h.tap(Pad.A);
             Assert.Equal(0, field.cameraMode);
@@ -260,10 +245,10 @@ namespace Hypno.Tests
                 h.run(() => { Player.anguish = 3; Player.rage = 4; });
                 h.tap(Pad.A);
                 Assert.Equal(1, field.overlayMode);
-                Assert.True(near(texColor("findweapons-overlay"), bannerShown()));
+                Assert.True(GameHarness.near(h.texColor("findweapons-overlay"), bannerShown()));
                 h.tap(Pad.A);
                 Assert.Equal(2, field.overlayMode);
-                Assert.True(near(texColor("newintentions-overlay"), bannerShown()));
+                Assert.True(GameHarness.near(h.texColor("newintentions-overlay"), bannerShown()));
                 h.tap(Pad.A);
                 Assert.Equal(0, field.overlayMode);
 

@@ -7,6 +7,7 @@ using System.Runtime.InteropServices;
 using System.Threading;
 using System.Threading.Tasks;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Xunit;
 
@@ -203,6 +204,20 @@ namespace Hypno.Tests
         }
 
         public T get<T>(string name) { return get<T>(game, name); }
+
+        // The centre colour of a loaded picture (placeholders are flat colours).
+        public Color texColor(string name)
+        {
+            return run(() =>
+            {
+                Texture2D t = get<DrawingField>("field").tex.getTex(name);
+                Color[] px = new Color[t.Width * t.Height];
+                t.GetData(px);
+                return px[t.Height / 2 * t.Width + t.Width / 2];
+            });
+        }
+
+        public static bool near(Color a, Color b) { return Math.Abs(a.R - b.R) + Math.Abs(a.G - b.G) + Math.Abs(a.B - b.B) < 12; }
 
         // A field or property, private or not, of an object (or of a type, for statics).
         public static T get<T>(object o, string name) { return (T)member(o, name, false, null); }

@@ -5,7 +5,6 @@ using System.Linq;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.GamerServices;
-using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Xunit;
 
@@ -43,21 +42,13 @@ namespace Hypno.Tests
         // Placeholder pictures are flat colours: the screen pixel must be the picture's colour.
         void assertShows(Color[] screen, int x, int y, string texName)
         {
-            Color seen = screen[y * 1280 + x];
-            Color want = h.run(() =>
-            {
-                Texture2D t = field().tex.getTex(texName);
-                Color[] px = new Color[t.Width * t.Height];
-                t.GetData(px);
-                return px[px.Length / 2];
-            });
-            Assert.True(Math.Abs(seen.R - want.R) + Math.Abs(seen.G - want.G) + Math.Abs(seen.B - want.B) < 12, $"({x},{y}) {seen}, {texName} is {want}");
+            Color seen = screen[y * 1280 + x], want = h.texColor(texName);
+            Assert.True(GameHarness.near(seen, want), $"({x},{y}) {seen}, {texName} is {want}");
         }
 
         static IList played() { return GameHarness.get<IList>(GameHarness.get<AudioEngine>(typeof(Sound), "engine"), "ActiveCues"); }
 
-        // Goes on through the movie's shots to its last, which Start ends as the game does; each shot has its picture.
-        // The cues played from the given count on, the music and the mission's phone ring aside.
+        // Each shot up to the last (Start ends it, as in the game) has its picture; the cues played since cuesBefore, music and phone ring aside.
         string throughShots(int cuesBefore)
         {
             h.run(() =>

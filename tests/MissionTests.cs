@@ -57,7 +57,7 @@ namespace Hypno.Tests
 
         void stick(float x, float y) { h.leftStick(x, y); h.step(); h.leftStick(0, 0); h.step(20, true); }
 
-        // Brands n passers-by as the player does, to kill themselves with the weapon (no cowards: their deaths count towards milestones).
+        // Brands n passers-by as the player does, to kill themselves with the weapon (no cowards: their deaths earn a milestone).
         List<Person> brandToDie(int n, string weapon)
         {
             return h.run(() =>
@@ -153,7 +153,7 @@ namespace Hypno.Tests
             Mission m = h.startMission(14);
             talk();
             Person arnold = m.missionPeople[0];
-            Assert.Contains("target 0#1", arnold.getIntentions()); // Arnold meets Richard, named by the index the mission got
+            Assert.Contains("target 0#1", arnold.getIntentions()); // Richard, by the index the mission got
             h.run(() => field.grid[arnold.getTileInfo().Number].getPop().First(p => !p.branded && !m.missionPeople.Contains(p)).brand(
                 new List<string> { "target 0#0", "wait forTarget", "kill target wInterrogation", "wait #4000", "detarget" },
                 new List<string> { "interrogate target#0" }, true));
@@ -181,10 +181,10 @@ namespace Hypno.Tests
         [Fact]
         public void rooftopSurveyShowsTheTilesPeople()
         {
-            // Interrogation: from the apartments at (7,2) the guards Rupert Summs and Mark Huan are seen, from the offices at (7,5) two others.
+            // Interrogation: from (7,2) the guards Rupert Summs and Mark Huan are seen, from (7,5) two others.
             Mission m = h.startMission(14);
             talk();
-            // Surveillence, Rooftop Survey, as the brand menu writes it; from (7,2) only after Wait, Time, 30 seconds.
+            // Rooftop Survey as the brand menu writes it; at (7,2) after Wait 30 seconds.
             Person elsewhere = null;
             h.run(() =>
             {
@@ -217,7 +217,7 @@ namespace Hypno.Tests
                 closeMilestones();
                 Assert.True(until(() => cur.myIndex == 3, 60)); // Boredom Sinks In
                 Assert.True(until(() => File.Exists(save) && saved()[0] == "3", 30));
-                Assert.Equal(new[] { "4", "4", "False", "False", "False", "False", "False", "False" }, saved().GetRange(9, 8)); // deaths, suicides and, always six, cowardWeapons
+                Assert.Equal(new[] { "4", "4", "False", "False", "False", "False", "False", "False" }, saved().GetRange(9, 8)); // deaths, suicides, six cowardWeapons
 
                 // Pause menu: Quit, then Yes.
                 h.tap(Pad.Start);

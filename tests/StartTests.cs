@@ -1,7 +1,6 @@
 using System;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.GamerServices;
-using Microsoft.Xna.Framework.Graphics;
 using Xunit;
 
 namespace Hypno.Tests
@@ -19,14 +18,8 @@ namespace Hypno.Tests
             Color[] screen = h.screenshot();
             int w = h.game.GraphicsDevice.PresentationParameters.BackBufferWidth;
             Color seen = screen[screen.Length / 2 + w / 2];
-            Color want = h.run(() =>
-            {
-                Texture2D t = h.get<DrawingField>("field").tex.getTex(texName);
-                Color[] px = new Color[t.Width * t.Height];
-                t.GetData(px);
-                return px[t.Height / 2 * t.Width + t.Width / 2];
-            });
-            Assert.True(Math.Abs(seen.R - want.R) + Math.Abs(seen.G - want.G) + Math.Abs(seen.B - want.B) < 12, $"centre {seen}, {texName} is {want}");
+            Color want = h.texColor(texName);
+            Assert.True(GameHarness.near(seen, want), $"centre {seen}, {texName} is {want}");
         }
 
         [Fact]
