@@ -103,8 +103,7 @@ namespace Hypno.Tests
             h.step(2);
             Assert.True(MissionControl.missionBox.visible);
             Assert.Equal(new[] { "Outdoor Fun", "Cause 2 deaths using a knife", "Cause 2 deaths using a bat" }, hud());
-            foreach (Person p in playField.grid.SelectMany(t => t.getPop()).Where(p => p.alive && !p.indoors && !p.branded).Take(2).ToList())
-                h.run(() => p.brand(new List<string> { "kill self wKnife" }, new List<string> { "kill self#0" }, true));
+            h.brandToDie(2, "wKnife");
             Assert.True(h.stepUntil(() => hud().Count() == 2, 60));
             Assert.Equal(new[] { "Outdoor Fun", "Cause 2 deaths using a bat" }, hud());
         }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Linq;
 using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Threading;
@@ -204,6 +205,18 @@ namespace Hypno.Tests
         }
 
         public T get<T>(string name) { return get<T>(game, name); }
+
+        // Brands n passers-by as the player does, to kill themselves with the weapon (no cowards: their deaths earn a milestone).
+        public List<Person> brandToDie(int n, string weapon)
+        {
+            return run(() =>
+            {
+                var people = get<DrawingField>("field").grid.SelectMany(t => t.getPop()).Where(p => p.alive && !p.branded && !p.indoors && p.trait != "Coward").Take(n).ToList();
+                foreach (Person p in people)
+                    p.brand(new List<string> { "kill self " + weapon }, new List<string> { "kill self#0" }, true);
+                return people;
+            });
+        }
 
         // The centre colour of a loaded picture (placeholders are flat colours).
         public Color texColor(string name)

@@ -57,18 +57,6 @@ namespace Hypno.Tests
 
         void stick(float x, float y) { h.leftStick(x, y); h.step(); h.leftStick(0, 0); h.step(20, true); }
 
-        // Brands n passers-by as the player does, to kill themselves with the weapon (no cowards: their deaths earn a milestone).
-        List<Person> brandToDie(int n, string weapon)
-        {
-            return h.run(() =>
-            {
-                var people = field.grid.SelectMany(t => t.getPop()).Where(p => p.alive && !p.branded && !p.indoors && p.trait != "Coward").Take(n).ToList();
-                foreach (Person p in people)
-                    p.brand(new List<string> { "kill self " + weapon }, new List<string> { "kill self#0" }, true);
-                return people;
-            });
-        }
-
         // The run's first milestone opens the milestones screen (it may be earned in any test); A closes it.
         void closeMilestones()
         {
@@ -93,7 +81,7 @@ namespace Hypno.Tests
             for (int i = 0; i < 4; i++) { h.tap(Pad.A); h.step(20, true); }
             Assert.True(until(() => !field.paused && !StartMenu.Visible, 60));
 
-            brandToDie(3, "wPistol");
+            h.brandToDie(3, "wPistol");
             Assert.True(h.stepUntil(() => cur != first, 30));
             Assert.True(MissionControl.shouldSave);
             Assert.True(MissionControl.completed[0]);
@@ -129,7 +117,7 @@ namespace Hypno.Tests
         public void phoneResetsMission()
         {
             Mission m = h.startMission(1); // Drinking Games: two deaths by bottle
-            brandToDie(1, "wBottle");
+            h.brandToDie(1, "wBottle");
             h.step(10, true);
             closeMilestones();
             Assert.Equal(1, m.getObjs()[0].count);
@@ -174,7 +162,7 @@ namespace Hypno.Tests
             // Brand: The Toxin counts the player's brands.
             m = h.startMission(16);
             Assert.Equal("Brand 5 people", m.makeString()[0]);
-            brandToDie(1, "wPistol");
+            h.brandToDie(1, "wPistol");
             Assert.Equal("Brand 4 people", m.makeString()[0]);
         }
 
@@ -210,10 +198,10 @@ namespace Hypno.Tests
             try
             {
                 h.startMission(2); // Outdoor Fun: two deaths by knife, two by bat
-                brandToDie(2, "wKnife");
+                h.brandToDie(2, "wKnife");
                 h.step(20, true); // not four at once: that earns a milestone
                 closeMilestones();
-                brandToDie(2, "wBat");
+                h.brandToDie(2, "wBat");
                 closeMilestones();
                 Assert.True(until(() => cur.myIndex == 3, 60)); // Boredom Sinks In
                 Assert.True(until(() => File.Exists(save) && saved()[0] == "3", 30));
@@ -242,7 +230,7 @@ namespace Hypno.Tests
                 h.tap(Pad.A);
                 Assert.True(until(() => !Menu.Visible, 120));
                 Assert.Equal("Drinking Games", cur.title);
-                brandToDie(2, "wBottle");
+                h.brandToDie(2, "wBottle");
                 Assert.True(until(() => cur.myIndex == 2, 60));
                 h.step(10, true);
                 Assert.Equal("3", saved()[0]);
