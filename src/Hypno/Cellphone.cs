@@ -51,11 +51,12 @@ namespace Hypno
             string addContact = "";
             foreach (Person p in MissionControl.brandedList)
             {
-                if (p.getIntentions().Contains("wait hold") && !contacts.Contains(p.getName()))
+                if (p.getIntentions().Contains("wait hold"))
                 {
                     addContact = p.getName();
                     addContact = addContact.Split(' ')[0] + " " + addContact.Split(' ')[1].Substring(0,1) + ".";
-                    contacts.Add(addContact);
+                    if (!contacts.Contains(addContact))
+                        contacts.Add(addContact);
                 }
             }
 
@@ -111,7 +112,7 @@ namespace Hypno
                 mode = "options";
                 options.Clear();
                 options.Add("Call");
-                if (selected < numMissionContacts && MissionControl.curMissions[0].myIndex != -1)
+                if (selected < numMissionContacts && MissionControl.curMissions.Exists(m => m.contact == contacts[selected] && m.myIndex != -1))
                     options.Add("Reset Mission");
 
                 selectedContact = selected;
@@ -220,7 +221,7 @@ namespace Hypno
                     if (start > 0)
                         spriteBatch.Draw(tex.getTex("arrow"), new Vector2(position.X + width / 2 - 15, position.Y + 55), new Rectangle(0, 0, 200, 200), Color.White, 0,
                             new Vector2(0, 0), new Vector2(0.1f, 0.1f), SpriteEffects.None, 0);
-                    if (end < numSelectables)
+                    if (end < numSelectables - 1)
                         spriteBatch.Draw(tex.getTex("arrow"), new Vector2(position.X + width / 2 + 15, position.Y + height), new Rectangle(0, 0, 200, 200), Color.White, (float)Math.PI,
                             new Vector2(0, 0), new Vector2(0.1f, 0.1f), SpriteEffects.None, 0);
                     

@@ -246,7 +246,7 @@ namespace Hypno
             if (animation[0] == "scrolltxt")
             {
 
-                for (int x = 0; x <= finalLines.Count - 1; x++)
+                for (int x = 0; x <= lines.Count - 1; x++)
                 {
                     if (lines[x] != finalLines[x] && animTotal > 25)
                     {
@@ -258,7 +258,7 @@ namespace Hypno
                         }
                     }
                 }
-                if (animTotal > 20)
+                if (animTotal > 25)
                 {
                     lines = finalLines;
                     animTotal = 0;
@@ -328,7 +328,7 @@ namespace Hypno
             lineHeights.Add(h);
             lineAlign.Add(centered);
             if (!absoluteWidth && !line.StartsWith("#@"))
-                checkLineWidth();
+                checkLineWidth(lineStart.Count - 1);
             if (!centered)
             {
                 lineStart[lineStart.Count-1] = 10;
@@ -343,7 +343,7 @@ namespace Hypno
             else
                 lineStart[index] = 0;
             if (!absoluteWidth && !line.StartsWith("#@"))
-                checkLineWidth();
+                checkLineWidth(index);
             if (!lineAlign[index])
             {
                 lineStart[index] = 10;
@@ -364,18 +364,18 @@ namespace Hypno
             lineHeights.Insert(num, h);
             lineAlign.Insert(num, centered);
             if (!absoluteWidth && !line.StartsWith("#@"))
-                checkLineWidth();
+                checkLineWidth(num);
             if (!centered)
             {
                 lineStart[num] = 10;
             }
         }
 
-        public void checkLineWidth()
+        public void checkLineWidth(int num)
         {
-            if (lineStart[lineStart.Count-1] <= 10)
+            if (lineStart[num] <= 10)
             {
-                width += (Math.Abs(lineStart[lineStart.Count-1]-10)) * 2;
+                width += (Math.Abs(lineStart[num]-10)) * 2;
                 for (int x = 0; x < lineStart.Count; x++)
                 {
                     if (lineAlign[x])
@@ -399,7 +399,7 @@ namespace Hypno
 
         public void removeLine(string l)
         {
-            int ind = 0;
+            int ind = -1;
             int x = 0;
             foreach (string line in lines)
             {
@@ -409,7 +409,8 @@ namespace Hypno
                 }
                 x++;
             }
-            removeLine(ind);
+            if (ind != -1)
+                removeLine(ind);
         }
 
         public void clearLines()

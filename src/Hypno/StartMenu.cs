@@ -311,6 +311,7 @@ namespace Hypno
                     Visible = false;
                     fadingOut = false;
                     confirm = false;
+                    height = 120;
                     selected = 0;
                     showOverview = false;
                     showMilestones = false;

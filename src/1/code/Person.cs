@@ -549,6 +549,7 @@ namespace Hypno
                             wait = "forTarget";
                             oldWait = "missionTarget";
                             speed += .01f;
+                            if (byPlayer && Player.rage >= 6) speed += .01f;
                             if (movingWait && intentions[0].StartsWith("goto Custom,") && previousIntentions[previousIntentions.Count - 1].StartsWith("goto CustomT,")) intentions.RemoveAt(0);
                             return false;
                         }
@@ -1473,7 +1474,7 @@ namespace Hypno
             }
             if (location == "CellStation")
             {
-                setTileDestination(tile.Nearest.ElementAt(findNearestIndex("shipping depot")));
+                setTileDestination(tile.Nearest.ElementAt(findNearestIndex("cell station")));
             }
             if (location == "targetHome")
             {

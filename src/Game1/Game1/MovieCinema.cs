@@ -240,16 +240,17 @@ namespace Hypno
 
                 if(gameTime.ElapsedGameTime.Milliseconds == 0)
                     pcT = 0;
+                float scaleStep = positionDistance == 0 ? (float)gameTime.ElapsedGameTime.TotalMilliseconds / timings.Peek() : pcT / positionDistance;
 
                 if (scale < endScale)
                 {
-                    scale += pcT / positionDistance * scaleDistance;
+                    scale += scaleStep * scaleDistance;
                     if (scale >= endScale)
                         scale = endScale;
                 }
                 if (scale > endScale)
                 {
-                    scale -= pcT / positionDistance * scaleDistance;
+                    scale -= scaleStep * scaleDistance;
                     if (scale <= endScale)
                         scale = endScale;
                 }

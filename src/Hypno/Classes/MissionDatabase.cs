@@ -274,6 +274,8 @@ namespace Hypno
                 {
                     if (m.getObjs()[i].isComplete() && m.getObjs()[i].recorded == false)
                     {
+                        row1 = new List<string>();
+                        row2 = new List<string>();
                         row2.Add("goto Home#0");
                         row1.Add("goto Outside");
                         row1.Add("goto Home");
@@ -1876,6 +1878,7 @@ namespace Hypno
                             {
                                 m.missionPeople[j].brand(row1, row2, false);
                             }
+                            break;
                         }
                     }
                 }

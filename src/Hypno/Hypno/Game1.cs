@@ -384,13 +384,23 @@ namespace Hypno
             List<string> list;
             StorageContainer myData = sdevice.OpenContainer("SaveData");
             string path = System.IO.Path.Combine(myData.Path, "saveData.xml");
-            if (!File.Exists(path)) return null;
+            if (!File.Exists(path))
+            {
+                myData.Dispose();
+                return null;
+            }
 
             FileStream myFile = File.Open(path, FileMode.OpenOrCreate, FileAccess.Read);
             XmlSerializer serializator = new XmlSerializer(typeof(List<string>));
-            list = (List<string>)serializator.Deserialize(myFile);
-            myFile.Close();
-            myData.Dispose();
+            try
+            {
+                list = (List<string>)serializator.Deserialize(myFile);
+            }
+            finally
+            {
+                myFile.Close();
+                myData.Dispose();
+            }
 
             return list;
         }
@@ -441,6 +451,8 @@ namespace Hypno
 
             if (Menu.resetField)
             {
+                spriteBatch.Dispose();
+                cinemaContent.Dispose();
                 LoadContent();
                 Menu.resetField = false;
                 hasLoaded = false;

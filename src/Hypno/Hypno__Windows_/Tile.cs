@@ -304,7 +304,10 @@ namespace Hypno
                 foreach(Person p in killFlag)
                 {
                     if (p == null)
-                        return;
+                    {
+                        i++;
+                        continue;
+                    }
                     if(killMethods[i].StartsWith("%"))
                     {
                         p.distract(killMethods[i].Split('%')[1], killInits[i]);

@@ -131,7 +131,7 @@ namespace Hypno {
                         fullIntentions.RemoveAt(fullIntentions.Count - 1);
                         keyIntentions.RemoveAt(keyIntentions.Count - 1);
                         if (selected[0] > 0)
-                            inventory[selected[0]] = new List<string>(inventory[selected[0]]);
+                            inventory[selected[0]] = new List<string>(inventory[selected[0] - 1]);
                         else
                             inventory[selected[0]] = new List<string>(baseInv);
                         Intents[0][selected[0]] = "<Add Intention>";

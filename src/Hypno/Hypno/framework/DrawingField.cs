@@ -688,12 +688,12 @@ namespace Hypno
             int index = 0;
             bool found = false;
             if (tar == "random") {
+                if (!grid.Exists(t => t.getPop().Exists(q => q.canInsane))) return null;
                 while (!found) {
                     try {
-                        tilenum = random.Next(0, grid.Count - 1);
-                        index = random.Next(0, grid[tilenum].getPop().Count - 1);
-                        found = true;
-                        if (!grid[tilenum].getPop()[index].canInsane) found = false;
+                        tilenum = random.Next(0, grid.Count);
+                        index = random.Next(0, grid[tilenum].getPop().Count);
+                        found = grid[tilenum].getPop()[index].canInsane;
                     }
                     catch { }
                 }
