@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Xunit;
 
@@ -81,6 +82,25 @@ namespace Hypno.Tests
             h.step(2);
             Assert.True(shown(MissionControl.dialogBox)[0].Split('\n').Length > 2);
             assertLaidOut();
+
+            // A box of several lines types them one after the other, a letter each 25 ms.
+            List<string> typed = h.run(() =>
+            {
+                MsgBox box = new MsgBox(Vector2.Zero, 100);
+                box.addLine("ab", 15, false);
+                box.addLine("cd", 15, false);
+                box.addAnimation("scrolltxt");
+                var seen = new List<string>();
+                TimeSpan t = TimeSpan.Zero, frame = TimeSpan.FromMilliseconds(30);
+                for (int i = 0; i < 5; i++)
+                {
+                    box.update(new GameTime(t += frame, frame));
+                    seen.Add(string.Join("|", GameHarness.get<List<string>>(box, "lines")));
+                }
+                Assert.False(box.isAnimating());
+                return seen;
+            });
+            Assert.Equal(new[] { "a", "ab|", "ab|c", "ab|cd", "ab|cd" }, typed);
         }
 
         [Fact]

@@ -135,6 +135,17 @@ namespace Hypno.Tests
                 Assert.True(Rumble.timeLeft > 0);
                 h.step(30, true);
                 Assert.Equal(0, Rumble.timeLeft);
+
+                // A kill queued with no one to kill is passed over: the tile's next kill still happens, and none is left queued.
+                Tile tile = f.grid[killer.getTileInfo().Number];
+                h.run(() =>
+                {
+                    tile.kill(null, victim, "wPistol", victim.gender);
+                    tile.kill(killer, victim, "wKnife", victim.gender);
+                });
+                h.step();
+                Assert.False(killer.alive);
+                Assert.Empty(GameHarness.get<List<Person>>(tile, "killFlag"));
             }
             finally { h.run(restore); }
         }

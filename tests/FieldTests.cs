@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading.Tasks;
 using Microsoft.Xna.Framework;
 using Xunit;
 
@@ -81,6 +82,17 @@ namespace Hypno.Tests
             Assert.Equal(to - new Vector2(Game1.screenWidth, Game1.screenHeight) / field.scale / 2, field.camera);
             Color[] screen = h.screenshot();
             Assert.True(GameHarness.near(h.texColor("person"), screen[Game1.screenHeight / 2 * Game1.screenWidth + Game1.screenWidth / 2]), "Lydia not at the centre");
+
+            // Nobody on the map can be picked as a random target: the street goes on, the one who asked has none.
+            List<Person> all = field.grid.SelectMany(t => t.getPop()).ToList();
+            Person asker = walkers().First();
+            try
+            {
+                h.run(() => { all.ForEach(q => q.canInsane = false); asker.targetFlag = "random"; });
+                Assert.True(Task.Run(() => h.step()).Wait(10000), "the street hangs");
+                Assert.Null(asker.getTarget());
+            }
+            finally { all.ForEach(q => q.canInsane = true); } // from this thread: it also frees a hung game thread
         }
 
         [Fact]
@@ -208,6 +220,18 @@ namespace Hypno.Tests
             Assert.Equal(new[] { "goto CustomT," + tile.getInfo().Number, "goto Custom," + pt.X + "," + pt.Y }, go);
             h.tap(Pad.Y);
             Assert.Equal(go, p.getIntentions().Skip(1));
+
+            // A trip to the cell station heads for the nearest cell station.
+            int cell = 0;
+            Person q = walkers().First(w =>
+            {
+                TileInfo info = w.getTileInfo();
+                cell = info.getNearest("cell station");
+                return !w.branded && cell != info.Number && cell != info.getNearest("shipping depot");
+            });
+            h.run(() => q.brand(new List<string> { "goto CellStation", "enter" }, new List<string> { "goto CellStation#0" }, true));
+            h.step();
+            Assert.Equal(cell, GameHarness.get<List<int>>(q, "curPath").Last());
         }
 
         [Fact]

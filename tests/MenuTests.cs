@@ -139,6 +139,24 @@ namespace Hypno.Tests
             Assert.Equal(0, MissionControl.curMissions[0].myIndex);
             Assert.NotNull(field().tex.getTex("baseTexture"));
 
+            // A shot that only zooms reaches its end scale over the shot's time (1 s).
+            float[] zoom = h.run(() =>
+            {
+                MovieCinema c = new MovieCinema();
+                c.addLine("lydia-1-1", "", new Vector2(-100, 0), new Vector2(-100, 0), 1, 2, 1000, true, true);
+                c.play();
+                var scales = new float[2];
+                TimeSpan t = TimeSpan.Zero, frame = TimeSpan.FromMilliseconds(50);
+                for (int i = 1; i <= 21; i++)
+                {
+                    c.Update(new GameTime(t += frame, frame));
+                    if (i == 10 || i == 21) scales[i / 20] = GameHarness.get<float>(c, "scale");
+                }
+                return scales;
+            });
+            Assert.InRange(zoom[0], 1.4f, 1.6f);
+            Assert.Equal(2f, zoom[1]);
+
             try
             {
                 h.run(() => Guide.SimulateTrialMode = false);

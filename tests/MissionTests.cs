@@ -159,6 +159,29 @@ namespace Hypno.Tests
             Assert.True(m.getObjs()[0].isComplete());
             Assert.False(m.getObjs()[1].isComplete());
 
+            // Two at the watchpost killed by the player in one frame clear it once, and the mission goes on.
+            m = h.startMission(26);
+            talk();
+            h.run(() => { for (int i = 0; i < 3; i++) m.getObjs()[i].done(); });
+            h.step(2, true);
+            talk();
+            Assert.Equal(5, m.getObjs().Count);
+            h.run(() =>
+            {
+                Tile post = field.findTile(3, 3);
+                foreach (Person p in field.grid.SelectMany(t => t.getPop()).Where(p => p.alive && !p.indoors && !m.missionPeople.Contains(p)).Take(2).ToList())
+                {
+                    field.grid[p.getTileInfo().Number].getPop().Remove(p);
+                    p.setTile(post.getInfo());
+                    p.setPosition(new Vector2(0, 100));
+                    post.addFreshPerson(p);
+                    p.brand(new List<string> { "kill self wPistol" }, new List<string> { "kill self#0" }, true);
+                }
+            });
+            h.step(2, true);
+            Assert.Equal("Clear out the watchpost", m.getObjs().Last().ToString());
+            Assert.Equal(6, m.getObjs().Count);
+
             // Brand: The Toxin counts the player's brands.
             m = h.startMission(16);
             Assert.Equal("Brand 5 people", m.makeString()[0]);
@@ -193,10 +216,19 @@ namespace Hypno.Tests
         {
             string save = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Hypno", "SaveData", "saveData.xml");
             Func<List<string>> saved = () => { using (var f = File.OpenRead(save)) return (List<string>)new XmlSerializer(typeof(List<string>)).Deserialize(f); };
-            if (File.Exists(save)) File.Delete(save);
-            h.run(() => Guide.SimulateTrialMode = false);
+            Directory.CreateDirectory(Path.GetDirectoryName(save));
+            File.WriteAllText(save, "not a save");
+            h.run(() => { Guide.SimulateTrialMode = false; MissionControl.shouldSave = false; });
             try
             {
+                // A save that can't be read is no save, and saving over it works.
+                toMenu();
+                Assert.False(Menu.canContinue);
+                h.run(() => MissionControl.shouldSave = true);
+                h.step();
+                Assert.Equal("0", saved()[0]);
+                File.Delete(save);
+
                 h.startMission(2); // Outdoor Fun: two deaths by knife, two by bat
                 h.brandToDie(2, "wKnife");
                 h.step(20, true); // not four at once: that earns a milestone
@@ -250,6 +282,24 @@ namespace Hypno.Tests
             talk();
             h.step();
             Assert.NotEmpty(MissionControl.missionTargets.getSubList());
+
+            // Branded at rage 6 to wait for any mission target: faster on sighting one, back to the branded pace on losing it.
+            Action restore = GameHarness.statics(typeof(Player));
+            try
+            {
+                h.run(() => Player.rage = 6);
+                Person watcher = field.grid.SelectMany(t => t.getPop()).First(q => q.alive && !q.indoors && !q.branded && !m.missionPeople.Contains(q)
+                    && MissionControl.missionTargetsList.Any(t => t.alive && !t.indoors && q.lineOfSight(t)));
+                double paced = h.run(() => { watcher.brand(new List<string> { "wait missionTarget" }, new List<string> { "wait#0" }, true); return watcher.speed; });
+                Assert.True(h.stepUntil(() => GameHarness.get<string>(watcher, "wait") == "forTarget", 5));
+                Assert.Equal(paced + .02, watcher.speed, 4);
+                Person seen = watcher.getTarget();
+                h.run(() => seen.indoors = true);
+                h.step();
+                h.run(() => seen.indoors = false);
+                Assert.Equal(paced, watcher.speed, 4);
+            }
+            finally { h.run(restore); }
             h.run(() =>
             {
                 foreach (Person p in m.missionPeople.Take(3))
