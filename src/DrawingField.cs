@@ -633,33 +633,33 @@ namespace Hypno
         public void newAlert(List<string> text, bool over = false)
         {
             if (text == null) return;
-            MsgBox toRet = new MsgBox(new Vector2(Game1.screenWidth / 4, (Game1.titleSafeArea.Top / 2)), 150, null, false, true);
+            MsgBox alert = new MsgBox(new Vector2(Game1.screenWidth / 4, (Game1.titleSafeArea.Top / 2)), 150, null, false, true);
             foreach (string t in text)
             {
-                toRet.addLine(t, 15f, true);
+                alert.addLine(t, 15f, true);
             }
-            toRet.setColor(Color.Green);
+            alert.setColor(Color.Green);
 
-            toRet.position.Y += toRet.height/2;
+            alert.position.Y += alert.height/2;
 
             
 
-            toRet.addLine("", 5, false);
+            alert.addLine("", 5, false);
 
-            toRet.addAnimation("expand 2.5");
-            toRet.addAnimation("wait 5000");
-            toRet.addAnimation("collapse 2.5");
-            toRet.addAnimation("hide");
+            alert.addAnimation("expand 2.5");
+            alert.addAnimation("wait 5000");
+            alert.addAnimation("collapse 2.5");
+            alert.addAnimation("hide");
 
-            toRet.scales = false;
-            toRet.fillBG = true;
+            alert.scales = false;
+            alert.fillBG = true;
 
-            if (!over) alertQ.Enqueue(toRet);
+            if (!over) alertQ.Enqueue(alert);
 
             else
             {
                 alertQ.Clear();
-                alertQ.Enqueue(toRet);
+                alertQ.Enqueue(alert);
                 if (alertBox != null) alertBox.visible = false;
             }
 
@@ -1152,17 +1152,17 @@ namespace Hypno
 
         private int fillNear(TileInfo info, string s) 
         {
-            int nearTile = grid.Count;
+            int nearestDistance = grid.Count;
             int numTile = -1;
-            int tempNum;
+            int distance;
             foreach (Tile t in grid) 
             {
                 if (t.getTileType() == s)
                 {
-                    tempNum = Math.Abs(t.getInfo().Row - info.Row) + Math.Abs(t.getInfo().Column - info.Column);
-                    if (tempNum < nearTile) 
+                    distance = Math.Abs(t.getInfo().Row - info.Row) + Math.Abs(t.getInfo().Column - info.Column);
+                    if (distance < nearestDistance) 
                     {
-                        nearTile = tempNum;
+                        nearestDistance = distance;
                         numTile = t.getInfo().Number;
                     }
                 }

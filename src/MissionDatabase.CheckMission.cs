@@ -178,13 +178,13 @@ namespace Hypno
                 if (m.phase == 2 && MissionControl.curCinema.done)
                 {
                     MissionControl.curCinema = new Cinematic(m.myIndex);
-                    Person p7 = MissionControl.createPerson(1, 6, new Vector2(0, 0), field);
-                    p7.assignHome(field.findTile(1, 6).getInfo().Number);
-                    p7.setName("Brandon Karl", "m");
-                    p7.setBaseColor(4);
-                    p7.addToInventory("Pistol");
-                    p7.setSpeed(0.0405f);
-                    p7.drawOffscreenArrow = true;
+                    Person brandon = MissionControl.createPerson(1, 6, new Vector2(0, 0), field);
+                    brandon.assignHome(field.findTile(1, 6).getInfo().Number);
+                    brandon.setName("Brandon Karl", "m");
+                    brandon.setBaseColor(4);
+                    brandon.addToInventory("Pistol");
+                    brandon.setSpeed(0.0405f);
+                    brandon.drawOffscreenArrow = true;
                     row1 = new List<string>();
                     row2 = new List<string>();
                     row2.Add("goto ShoppingMall#0");
@@ -193,15 +193,15 @@ namespace Hypno
                     row1.Add("enter");
                     row1.Add("goto Home");
                     row1.Add("enter");
-                    p7.brand(row1, row2, false);
-                    p7.startLoop();
-                    m.missionPeople.Add(p7);
-                    field.findTile(1, 6).addFreshPerson(p7);
+                    brandon.brand(row1, row2, false);
+                    brandon.startLoop();
+                    m.missionPeople.Add(brandon);
+                    field.findTile(1, 6).addFreshPerson(brandon);
 
-                    Person p8 = MissionControl.createPerson(1, 6, new Vector2(10, 0), field);
-                    p8.assignHome(field.findTile(1, 6).getInfo().Number);
-                    p8.setName("Charlotte Karl", "w");
-                    p8.setSpeed(0.0405f);
+                    Person charlotte = MissionControl.createPerson(1, 6, new Vector2(10, 0), field);
+                    charlotte.assignHome(field.findTile(1, 6).getInfo().Number);
+                    charlotte.setName("Charlotte Karl", "w");
+                    charlotte.setSpeed(0.0405f);
                     row1 = new List<string>();
                     row2 = new List<string>();
                     row2.Add("goto ShoppingMall#0");
@@ -210,10 +210,10 @@ namespace Hypno
                     row1.Add("enter");
                     row1.Add("goto Home");
                     row1.Add("enter");
-                    p8.brand(row1, row2, false);
-                    p8.startLoop();
-                    m.missionPeople.Add(p8);
-                    field.findTile(1, 6).addFreshPerson(p8);
+                    charlotte.brand(row1, row2, false);
+                    charlotte.startLoop();
+                    m.missionPeople.Add(charlotte);
+                    field.findTile(1, 6).addFreshPerson(charlotte);
                     
                     MissionControl.curCinema.addLine("You'll find them at their lab downtown. It's crucial that you be discrete, so I don't want you getting too close to the building.", "Darius", "cellphone",0);
                     MissionControl.curCinema.addLine("It's unlikely that you'll be able to draw them out easily. But there's always a way.", "Darius", "cellphone",0);
@@ -890,30 +890,30 @@ namespace Hypno
                         if (addrs.Count > 0)
                             field.newAlert(addrs, true);
 
-                        int p10;
-                        p10 = 0;
+                        int partnerIndex;
+                        partnerIndex = 0;
                         if (i == 0)
-                            p10 = 1;
+                            partnerIndex = 1;
                         if (i == 1)
-                            p10 = 0;
+                            partnerIndex = 0;
                         if (i == 2)
-                            p10 = 3;
+                            partnerIndex = 3;
                         if (i == 3)
-                            p10 = 2;
+                            partnerIndex = 2;
 
                         row1 = new List<string>();
                         row2 = new List<string>();
                         row2.Add("custom @I'm can't believe that " + m.missionPeople[i].getName().Split(' ')[0] + " is dead@#0");
-                        if (m.missionPeople[p10].alive)
+                        if (m.missionPeople[partnerIndex].alive)
                         {
-                            foreach (string s in m.missionPeople[p10].getIntentions())
+                            foreach (string s in m.missionPeople[partnerIndex].getIntentions())
                             {
                                 if (!s.StartsWith("target") && !s.StartsWith("wait"))
                                 {
                                     row1.Add(s);
                                 }
                             }
-                            m.missionPeople[p10].brand(row1, row2, false);
+                            m.missionPeople[partnerIndex].brand(row1, row2, false);
                         }
 
                         m.getObjs()[i].recorded = true;
@@ -924,22 +924,22 @@ namespace Hypno
                     {
                         if (m.missionPeople[i + 9].alive == false)
                         {
-                            Person p10 = MissionControl.createPerson(6, 4, new Vector2(97.5f, 600 / 4), field);
-                            p10.assignHome(field.findTile(6, 4).getInfo().Number);
-                            p10.drawOffscreenArrow = true;
-                            p10.setBaseColor(5);
-                            p10.addToInventory("Pistol");
-                            p10.setTrait("Single Minded");
-                            p10.drawPermaBox = true;
+                            Person bodyguard = MissionControl.createPerson(6, 4, new Vector2(97.5f, 600 / 4), field);
+                            bodyguard.assignHome(field.findTile(6, 4).getInfo().Number);
+                            bodyguard.drawOffscreenArrow = true;
+                            bodyguard.setBaseColor(5);
+                            bodyguard.addToInventory("Pistol");
+                            bodyguard.setTrait("Single Minded");
+                            bodyguard.drawPermaBox = true;
                             row1 = new List<string>();
                             row2 = new List<string>();
                             row2.Add("custom @I'm protecting my client@#0");
                             row1.Add("target 0#" + i);
                             row1.Add("wait followbranded");
                             row1.Add("kill target wPistol");
-                            p10.brand(row1, row2, false);
-                            p10.startLoop();
-                            m.missionPeople[i + 9] = p10;
+                            bodyguard.brand(row1, row2, false);
+                            bodyguard.startLoop();
+                            m.missionPeople[i + 9] = bodyguard;
                             field.findTile(6, 4).addFreshPerson(m.missionPeople[i + 9]);
                         }
                     }
@@ -1520,17 +1520,17 @@ namespace Hypno
                 }
                 if (!m.getObjs()[3].isComplete() && m.getObjs()[2].isComplete() && m.getObjs()[1].isComplete())
                 {
-                    foreach (Person p8 in field.findTile(9, 11).getPop())
+                    foreach (Person victim in field.findTile(9, 11).getPop())
                     {
-                        if (p8.alive == false && p8.branded == true && p8.byPlayer == true) //if p is dead
+                        if (victim.alive == false && victim.branded == true && victim.byPlayer == true) //if p is dead
                         {
                             m.getObjs()[3].done();
                             row1 = new List<string>();
                             row2 = new List<string>();
                             row2.Add("custom @I'm checking out the disturbance@#0");
                             row1.Add("goto Outside");
-                            row1.Add("goto CustomT," + p8.getTileInfo().Number);
-                            row1.Add("goto Custom," + p8.getPosition().X.ToString(Menu.USA) + "," + p8.getPosition().Y.ToString(Menu.USA) + ",0");
+                            row1.Add("goto CustomT," + victim.getTileInfo().Number);
+                            row1.Add("goto Custom," + victim.getPosition().X.ToString(Menu.USA) + "," + victim.getPosition().Y.ToString(Menu.USA) + ",0");
                             row1.Add("wait forever");
 
                             for (int j = 4; j < 8; j++)
@@ -1848,9 +1848,9 @@ namespace Hypno
                 }
                 if (m.phase == 2 && m.getObjs().Count == 5)
                 {
-                    foreach (Person p8 in field.findTile(3, 3).getPop())
+                    foreach (Person victim in field.findTile(3, 3).getPop())
                     {
-                        if (p8.alive == false && p8.branded == true && p8.byPlayer == true) //if p is dead
+                        if (victim.alive == false && victim.branded == true && victim.byPlayer == true) //if p is dead
                         {
                             m.addObjective("custom", 1, "Clear out the watchpost");
                             m.getObjs()[4].done();
@@ -1885,14 +1885,14 @@ namespace Hypno
                 if (m.phase == 2 && m.getObjs().Count == 6 && m.getObjs()[5].isComplete()==false)
                 {
                     bool allIn = true;
-                    int wat=-1;
+                    int followIndex=-1;
                     for (int i = 3; i < 8; i++)
                     {
                         if (m.missionPeople[i].alive && (!m.missionPeople[i].indoors || m.missionPeople[i].getTileInfo().Number == field.findTile(3, 3).getInfo().Number))
                             allIn = false;
                         else {
                             if (m.missionPeople[i].visibleInCamera && field.grid[m.missionPeople[i].getTileInfo().Number].getPop().Contains(m.missionPeople[i])) {
-                                wat = i;
+                                followIndex = i;
                             }
                         }
                     }
@@ -1906,7 +1906,7 @@ namespace Hypno
                         field.startPlayingCinema(false);
                         Sound.Play("phonering");
                         MissionControl.curCinema = new Cinematic(m.myIndex);
-                        MissionControl.curCinema.addLine("Call from Stephanie....", "Cell Phone", "cellphone", wat);
+                        MissionControl.curCinema.addLine("Call from Stephanie....", "Cell Phone", "cellphone", followIndex);
                         MissionControl.curCinema.addLine("Bad news. He was moved out of here yesterday.", "Stephanie", "cellphone");
                         MissionControl.curCinema.addLine("Talon's head of security for this building is named Alexander Cusian, he would know where they transferred Carl, can you find him?", "Stephanie", "cellphone");
                         MissionControl.curCinema.addLine("Yeah I can feel him. And oh, how cute. Looks like little Alex is running away...", "Lydia", "lydia", 8);
@@ -2048,18 +2048,18 @@ namespace Hypno
 
                 if (m.phase == 4 && m.getObjs()[7].isComplete() && m.getObjs()[8].isComplete() && m.getObjs()[9].isComplete() && m.getObjs()[9].recorded == false)
                 {
-                    int wat = 9;
+                    int followIndex = 9;
                     for (int i = 9; i < 12; i++)
                     {
                         if (m.missionPeople[i].getKeyIntentions()[0].Split(' ')[0] == "custom" && m.missionPeople[i].alive)
                         {
-                            wat = i;
+                            followIndex = i;
                         }
                     }
                     field.startPlayingCinema(true);
                     MissionControl.curCinema = new Cinematic(m.myIndex);
-                    MissionControl.curCinema.addLine("Calling Stephanie...", "Cell Phone", "cellphone", wat);
-                    MissionControl.curCinema.addLine("Ok, word is he's getting transferred again, probably soon.", "Lydia", "lydia", wat);
+                    MissionControl.curCinema.addLine("Calling Stephanie...", "Cell Phone", "cellphone", followIndex);
+                    MissionControl.curCinema.addLine("Ok, word is he's getting transferred again, probably soon.", "Lydia", "lydia", followIndex);
                     MissionControl.curCinema.addLine("Perfect. According to the guard schedules a woman named Tiffany Diton is going to be on break in a moment. She's also scheduled to help transfer Carl.", "Stephanie", "cellphone", 12);
                     MissionControl.curCinema.addLine("If you can get her out of the way I'll try to take her place during the transfer. The rest should be easy.", "Stephanie", "cellphone", 12);
                     m.getObjs()[9].recorded = true;

@@ -104,11 +104,11 @@ namespace Hypno
 
             if (m.myIndex == 26)
             {
-                bool removeMore = false;
-                while (!removeMore)
+                bool noneLeft = false;
+                while (!noneLeft)
                 {
                     try { field.removeProhibZone(0); }
-                    catch { removeMore = true; }
+                    catch { noneLeft = true; }
                 }
             }
 

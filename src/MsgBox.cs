@@ -450,8 +450,8 @@ namespace Hypno
             drawPoint.Y += pt.Y;
 
             drawPoint = new Vector2((int)drawPoint.X, (int)drawPoint.Y);
-            int width2 = (int)width;
-            int height2 = (int)(height);
+            int intWidth = (int)width;
+            int intHeight = (int)(height);
             Texture2D img;
             float tempAlpha;
             if (ignoreAlpha)
@@ -462,13 +462,13 @@ namespace Hypno
             if (showBG)
             {
                 if (!fillBG)
-                    spriteBatch.Draw(tex.getTex("whitebg"), new Vector2(drawPoint.X * scale, drawPoint.Y * scale), new Rectangle(0, 0, width2, height2), new Color(1, 1, 1, tempAlpha),
+                    spriteBatch.Draw(tex.getTex("whitebg"), new Vector2(drawPoint.X * scale, drawPoint.Y * scale), new Rectangle(0, 0, intWidth, intHeight), new Color(1, 1, 1, tempAlpha),
                         0, new Vector2(0, 0), new Vector2(scale, scale), SpriteEffects.None, 0);
                 else
-                    spriteBatch.Draw(tex.getTex("baseTexture"), new Vector2(drawPoint.X * scale, drawPoint.Y * scale), new Rectangle(0, 0, width2, height2), new Color(1, 1, 1, tempAlpha),
+                    spriteBatch.Draw(tex.getTex("baseTexture"), new Vector2(drawPoint.X * scale, drawPoint.Y * scale), new Rectangle(0, 0, intWidth, intHeight), new Color(1, 1, 1, tempAlpha),
                         0, new Vector2(0, 0), new Vector2(scale, scale), SpriteEffects.None, 0);
             }
-            int num = 0;
+            int lineIndex = 0;
             float ht = 0;
             foreach (string line in lines)
             {
@@ -480,23 +480,23 @@ namespace Hypno
                 }
                 else
                 {
-                    spriteBatch.DrawString(fontList[font], line, new Vector2((int)(drawPoint.X + lineStart[num]) * scale,
+                    spriteBatch.DrawString(fontList[font], line, new Vector2((int)(drawPoint.X + lineStart[lineIndex]) * scale,
                         (int)(drawPoint.Y + 5 + ht) * scale), new Color(0, 0, 0,tempAlpha), 0, new Vector2(0, 0), scale / 2, SpriteEffects.None, 0);
                 }
-                ht += lineHeights[num];
-                num++;                
+                ht += lineHeights[lineIndex];
+                lineIndex++;                
             }
             if (showBorder)
             {
 
                 spriteBatch.Draw(tex.getTex("baseTexture"), new Vector2(drawPoint.X * scale, drawPoint.Y * scale), new Rectangle(0, 0,
-                    width2, borderWidth), new Color(boxColor,tempAlpha), 0, new Vector2(0, 0), new Vector2(scale, scale), SpriteEffects.None, 0);
-                spriteBatch.Draw(tex.getTex("baseTexture"), new Vector2(drawPoint.X * scale, (drawPoint.Y + height2 - borderWidth) * scale), new Rectangle(0, 0,
-                    width2, borderWidth), new Color(boxColor,tempAlpha), 0, new Vector2(0, 0), new Vector2(scale, scale), SpriteEffects.None, 0);
+                    intWidth, borderWidth), new Color(boxColor,tempAlpha), 0, new Vector2(0, 0), new Vector2(scale, scale), SpriteEffects.None, 0);
+                spriteBatch.Draw(tex.getTex("baseTexture"), new Vector2(drawPoint.X * scale, (drawPoint.Y + intHeight - borderWidth) * scale), new Rectangle(0, 0,
+                    intWidth, borderWidth), new Color(boxColor,tempAlpha), 0, new Vector2(0, 0), new Vector2(scale, scale), SpriteEffects.None, 0);
                 spriteBatch.Draw(tex.getTex("baseTexture"), new Vector2(drawPoint.X * scale, drawPoint.Y * scale + 2 * borderWidth*scale / 2), new Rectangle(0, 0,
-                    borderWidth, (height2 - 2 * borderWidth)), new Color(boxColor,tempAlpha), 0, new Vector2(0, 0), new Vector2(scale, scale), SpriteEffects.None, 0);
-                spriteBatch.Draw(tex.getTex("baseTexture"), new Vector2((drawPoint.X + width2) * scale - borderWidth*scale, drawPoint.Y * scale + 2 * borderWidth*scale / 2), new Rectangle(0, 0,
-                    borderWidth, (height2 - 2 * borderWidth)), new Color(boxColor,tempAlpha), 0, new Vector2(0, 0), new Vector2(scale, scale), SpriteEffects.None, 0);
+                    borderWidth, (intHeight - 2 * borderWidth)), new Color(boxColor,tempAlpha), 0, new Vector2(0, 0), new Vector2(scale, scale), SpriteEffects.None, 0);
+                spriteBatch.Draw(tex.getTex("baseTexture"), new Vector2((drawPoint.X + intWidth) * scale - borderWidth*scale, drawPoint.Y * scale + 2 * borderWidth*scale / 2), new Rectangle(0, 0,
+                    borderWidth, (intHeight - 2 * borderWidth)), new Color(boxColor,tempAlpha), 0, new Vector2(0, 0), new Vector2(scale, scale), SpriteEffects.None, 0);
             }
 
         }

@@ -248,10 +248,10 @@ namespace Hypno
                 return;
             }
             float amount = gameTime.ElapsedGameTime.Milliseconds *speed;
-            bool bb = !checkPatrol(gameTime);
+            bool notPatrolling = !checkPatrol(gameTime);
             
-            bool aa=!checkWait(gameTime);
-            if ((bb&&aa!=false)&&!movingWait) return;
+            bool stillWaiting=!checkWait(gameTime);
+            if ((notPatrolling&&stillWaiting)&&!movingWait) return;
             
             if (!done)
             {
@@ -445,9 +445,9 @@ namespace Hypno
                         bool conv = false;
                         if ((keyIntentions.Count > 0 && keyIntentions[0].StartsWith("interact")) || (keyIntentions.Count > 1 && keyIntentions[1].StartsWith("interact")))
                         {
-                            bool prohbret = MissionControl.fieldRef.checkProhibs(target);
-                            bool prohpret = MissionControl.fieldRef.checkProhibs(this);
-                            if (!((prohbret || prohpret) && (!prohbret || !prohpret)))
+                            bool targetProhibited = MissionControl.fieldRef.checkProhibs(target);
+                            bool selfProhibited = MissionControl.fieldRef.checkProhibs(this);
+                            if (!((targetProhibited || selfProhibited) && (!targetProhibited || !selfProhibited)))
                             {
                                 conv = true;
                             }
@@ -743,11 +743,11 @@ namespace Hypno
             }
             else
             {
-                List<string> intent = new List<string>();
                 List<string> key = new List<string>();
-                intent.Add("custom @I'm being interrogated@#0");
-                key.Add("wait #4000");
-                brand(key,intent,false);
+                List<string> intent = new List<string>();
+                key.Add("custom @I'm being interrogated@#0");
+                intent.Add("wait #4000");
+                brand(intent,key,false);
 
             }
             if (visibleInCamera)

@@ -101,10 +101,10 @@ namespace Hypno
         {
             Sound.Play("rip");
             List<string> s = new List<string>();
-            string i = p.getKeyIntentions()[0];
-            s = addIntentFromString(i,p);
+            string keyIntent = p.getKeyIntentions()[0];
+            s = addIntentFromString(keyIntent,p);
             p.ripped();
-            MissionControl.recordRip(p, "@"+i.Split('#')[0]+"@");
+            MissionControl.recordRip(p, "@"+keyIntent.Split('#')[0]+"@");
             return s;
         }
         /// <summary>
@@ -115,7 +115,7 @@ namespace Hypno
         public List<string> addIntentFromString(string s, Person p)
         {
             bool found = false;
-            List<string> test = new List<string>();
+            List<string> alertLines = new List<string>();
             IntentionNode t;
             IntentionNode temp;
             string val;
@@ -227,20 +227,20 @@ namespace Hypno
             }
             if (found == true)
             {
-                test.Add("Intention Added!");
-                if(p != null) test.Add("\""+p.generateIntentionString()+"\"");
+                alertLines.Add("Intention Added!");
+                if(p != null) alertLines.Add("\""+p.generateIntentionString()+"\"");
                 MissionControl.intentList.Add(s);
             }
             else
             {
-                test.Add("Rip Intention Failed!");
-                test.Add("Intention Already Known");
+                alertLines.Add("Rip Intention Failed!");
+                alertLines.Add("Intention Already Known");
             }
             if (s.Split('#')[0] == "confused")
             {
-                test = null;
+                alertLines = null;
             }
-            return test;
+            return alertLines;
         }
 
         public void update(GameTime gameTime)
@@ -345,20 +345,20 @@ namespace Hypno
 
         public void Move(Vector2 mod)
         {
-            float speed2 = speed;
+            float moveSpeed = speed;
             if(hatred >= 1)
             {
-                speed2 += 0.1f;
+                moveSpeed += 0.1f;
             }
             if (!stopDown)
             {
                 if (checkPosition(new Vector2(position.X + mod.X, position.Y)))
                 {
-                    position.X += mod.X * speed2;
+                    position.X += mod.X * moveSpeed;
                 }
                 if (checkPosition(new Vector2(position.X, position.Y + mod.Y)))
                 {
-                    position.Y += mod.Y * speed2;
+                    position.Y += mod.Y * moveSpeed;
                 }
             }
         }

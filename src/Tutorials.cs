@@ -281,11 +281,11 @@ namespace Hypno
             }
             if (m.myIndex == 1 && shownM2Intro && tuts.ContainsKey("m2intro") && tuts["m2intro"].animation.Count == 0)
             {
-                bool ai = true;
+                bool notYetAtStore = true;
                 if (tuts["m2intro"].boxColor == Color.Black && (field.findClosestTile(field.character.getPosition()).getInfo().Building == "liquor store" ||
                     field.findClosestTile(field.character.getPosition()).getInfo().Building == "bar") && m2Index == 0)
-                    ai = false;
-                if (!ai)
+                    notYetAtStore = false;
+                if (!notYetAtStore)
                 {
                     tuts.Remove("m2intro");
                     addTutorial("m2intro", new Vector2(0, -75), 190, -1, false);

@@ -47,17 +47,17 @@ namespace Hypno
                         withWhat = "using a knife";
                     if (obj.Split(' ')[2] == "wBat")
                         withWhat = "using a bat";
-                    String s2Test = "s";
-                    if (count == 1) s2Test = "";
-                    if (withWhat != "") s = "Cause " + count + " death" + s2Test + " " + withWhat;
+                    String plural = "s";
+                    if (count == 1) plural = "";
+                    if (withWhat != "") s = "Cause " + count + " death" + plural + " " + withWhat;
                 }
             }
 
             if (obj.Split(' ')[0] == "brand")
             {
-                string s2 = "people";
-                if (count == 1) s2 = "person";
-                s = "Brand " + count+ " "+ s2;
+                string noun = "people";
+                if (count == 1) noun = "person";
+                s = "Brand " + count+ " "+ noun;
             }
 
             return s;
