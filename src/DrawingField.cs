@@ -301,7 +301,7 @@ namespace Hypno
             //if location selection, draw mark
             if (cameraMode == 3)
             {
-                Vector2 centCam = new Vector2(camera.X + ((float)Game1.screenWidth/scale )/ 2f, camera.Y + ((float)Game1.screenHeight/scale )/ 2f);
+                Vector2 centCam = new Vector2(camera.X + (Game1.screenWidth/scale )/ 2f, camera.Y + (Game1.screenHeight/scale )/ 2f);
 
                 Tile closestTile = findClosestTile(centCam);
 
@@ -574,7 +574,7 @@ namespace Hypno
             }
             if (!camera.Equals(cameraDestination) || scale != scaleDestination) 
             {
-                adjustCamera((float)gameTime.ElapsedGameTime.Milliseconds);
+                adjustCamera(gameTime.ElapsedGameTime.Milliseconds);
             }
             else
             {

@@ -103,7 +103,7 @@ namespace Hypno
                 titleSafeArea.Width = (int)(titleSafeArea.Width * adjustedX);
             }
 
-            field = new DrawingField(2f, new Vector2((float)screenWidth, (float)screenHeight));
+            field = new DrawingField(2f, new Vector2(screenWidth, screenHeight));
             cinemaContent = new ContentManager(Services);
             cinemaContent.RootDirectory = "Content";
 
@@ -697,7 +697,7 @@ namespace Hypno
 
             if (!LydiaCinema.playing && !Menu.Visible || !LydiaCinema.playing && Menu.startFadeOut)
             {
-                float elapsed = (float)gameTime.ElapsedGameTime.Milliseconds;
+                float elapsed = gameTime.ElapsedGameTime.Milliseconds;
 
                 MissionControl.Update(field, gameTime);
 

@@ -93,12 +93,12 @@ namespace Hypno
 
         public int getLevels()
         {
-            int num = 1;
+            int levels = 1;
             if (this.subOptions.Count > 0)
             {
-                num += this.subOptions.ToList<IntentionNode>()[0].getLevels();
+                levels += this.subOptions[0].getLevels();
             }
-            return num;
+            return levels;
         }
 
         private void fillUnivs()

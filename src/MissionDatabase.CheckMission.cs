@@ -1219,12 +1219,12 @@ namespace Hypno
                     row2.Add("kill target#0");
                     row1.Add("target 0#1");
                     row1.Add("wait forTarget");
-                    row1.Add("kill target w" + System.Linq.Enumerable.ToList(m.missionPeople[0].inventory)[0]);
+                    row1.Add("kill target w" + m.missionPeople[0].inventory[0]);
                     row1.Add("wait #4000");
                     row1.Add("detarget");
                     row1.Add("target 0#2");
                     row1.Add("wait forTarget");
-                    row1.Add("kill target w" + System.Linq.Enumerable.ToList(m.missionPeople[0].inventory)[0]);
+                    row1.Add("kill target w" + m.missionPeople[0].inventory[0]);
                     row1.Add("wait #4000");
                     row1.Add("detarget");
                     row1.Add("kill self wHands");

@@ -37,8 +37,8 @@ namespace Hypno
 
         public MovieCinema()
         {
-            screenWidthRatio = (float)Game1.screenWidth / 1680f;
-            screenHeightRatio = (float)Game1.screenHeight / 1050f;
+            screenWidthRatio = Game1.screenWidth / 1680f;
+            screenHeightRatio = Game1.screenHeight / 1050f;
 
             if ((float)Game1.screenWidth / (float)Game1.screenHeight < 1.7777677777777776)
             {
@@ -184,24 +184,24 @@ namespace Hypno
 
             if (position.X == endPt.X && position.Y == endPt.Y && scale == endScale)
             {
-                colors = new Vector3(colors.X + (float)colorPc / 25f, colors.Y + (float)colorPc / 25f, colors.Z + (float)colorPc / 25f);
+                colors = new Vector3(colors.X + colorPc / 25f, colors.Y + colorPc / 25f, colors.Z + colorPc / 25f);
                 if (colors.X > 1)
                     colors = new Vector3(1, 1, 1);
                 if (Fin)
                 {
-                    bgColors = new Vector4(0, 0, 0, bgColors.W - (float)colorPc / 25f);
+                    bgColors = new Vector4(0, 0, 0, bgColors.W - colorPc / 25f);
                     if (bgColors.W < 0)
                         bgColors = new Vector4(0, 0, 0, 0);
                 }
             }
             else
             {
-                colors = new Vector3(colors.X + (float)colorPc / 25f, colors.Y + (float)colorPc / 25f, colors.Z + (float)colorPc / 25f);
+                colors = new Vector3(colors.X + colorPc / 25f, colors.Y + colorPc / 25f, colors.Z + colorPc / 25f);
                 if (colors.X > 1)
                     colors = new Vector3(1, 1, 1);
                 if (Fin)
                 {
-                    bgColors = new Vector4(0, 0, 0, bgColors.W - (float)colorPc / 25f);
+                    bgColors = new Vector4(0, 0, 0, bgColors.W - colorPc / 25f);
                     if (bgColors.W < 0)
                         bgColors = new Vector4(0, 0, 0, 0);
                 }
@@ -266,18 +266,18 @@ namespace Hypno
                 else
                 {
                     if (Fout)
-                        bgColors = new Vector4(0, 0, 0, bgColors.W + (float)colorPc / 5f);
-                    colors = new Vector3(colors.X - (float)colorPc / 5, colors.Y - (float)colorPc / 5, colors.Z - (float)colorPc / 5);
+                        bgColors = new Vector4(0, 0, 0, bgColors.W + colorPc / 5f);
+                    colors = new Vector3(colors.X - colorPc / 5, colors.Y - colorPc / 5, colors.Z - colorPc / 5);
                 }
             }
             lineColor = new Color(colors);
             bgColor = new Color(bgColors);
             if (subtitleX < Game1.screenWidth + 100)
-                subtitleX += (float)gameTime.ElapsedGameTime.Milliseconds * 1.5f;
+                subtitleX += gameTime.ElapsedGameTime.Milliseconds * 1.5f;
             if (subtitleOpacity < 0.9f)
-                subtitleOpacity += (float)gameTime.ElapsedGameTime.Milliseconds * 0.0015686274f;
+                subtitleOpacity += gameTime.ElapsedGameTime.Milliseconds * 0.0015686274f;
             if (subtitleX >= Game1.screenWidth / 2 && textOpacity < 1)
-                textOpacity += (float)gameTime.ElapsedGameTime.Milliseconds * 0.0015686274f;
+                textOpacity += gameTime.ElapsedGameTime.Milliseconds * 0.0015686274f;
         }
 
         public void Draw(SpriteBatch spriteBatch, TexList tex, Dictionary<string, SpriteFont> fontList)

@@ -2147,7 +2147,6 @@ namespace Hypno
         string generateTrait()
         {
             int num;
-            string name;
             List<string> traits = new List<string>();
             traits.Add("Greedy");
             traits.Add("Flirtatious");
@@ -2163,9 +2162,8 @@ namespace Hypno
             traits.Add("Suicidal");
             traits.Add("Tires Easily");
             num = random.Next(traits.Count);
-            name = traits.ElementAt(num);
 
-            return name;
+            return traits.ElementAt(num);
         }
 
         public List<string> getIntentions()

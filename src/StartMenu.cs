@@ -336,7 +336,7 @@ namespace Hypno
             {
                 if (MissionControl.curMissions[0].myIndex >= 2)
                     overviewPage = 5;
-                Vector2 sizeMod = new Vector2((float)Game1.screenWidth / 1680f, (float)Game1.screenHeight / 1050f);
+                Vector2 sizeMod = new Vector2(Game1.screenWidth / 1680f, Game1.screenHeight / 1050f);
                 Vector2 remaining = new Vector2(0, 0);
                 if (sizeMod.X > sizeMod.Y)
                 {
@@ -357,7 +357,7 @@ namespace Hypno
             }
             else if (showMilestones)
             {
-                Vector2 sizeMod = new Vector2((float)Game1.screenWidth / 1680f, (float)Game1.screenHeight / 1050f);
+                Vector2 sizeMod = new Vector2(Game1.screenWidth / 1680f, Game1.screenHeight / 1050f);
                 Vector2 remaining = new Vector2(0, 0);
                 if (sizeMod.X > sizeMod.Y)
                 {
