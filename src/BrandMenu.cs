@@ -127,7 +127,7 @@ namespace Hypno {
                 if (numSelectables [0] <= 1 && Intents[0][0] == "<Add Intention>") {
                     qCleanUp = true;
                 } else {
-                    if (numSelectables[0] == 4 && Intents[0][3] != "<Add Intention>") {
+                    if (numSelectables[0] == maxIntents && Intents[0][maxIntents - 1] != "<Add Intention>") {
                         fullIntentions.RemoveAt(fullIntentions.Count - 1);
                         keyIntentions.RemoveAt(keyIntentions.Count - 1);
                         if (selected[0] > 0)
