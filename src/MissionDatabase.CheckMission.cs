@@ -242,10 +242,10 @@ namespace Hypno
                 //when brandon and charolette are identified
                 if (m.getObjs()[5].isComplete() && m.getObjs()[5].recorded == false)
                 {
-                    List<string> addrs = new List<string>();
-                    addrs.Add("New Information!");
-                    addrs.Add("Location of target's families");
-                    field.newAlert(addrs);
+                    List<string> alert = new List<string>();
+                    alert.Add("New Information!");
+                    alert.Add("Location of target's families");
+                    field.newAlert(alert);
                     //this is a lot things happening in a moment
                     m.missionPeople[10].drawOffscreenArrow = false;
                     m.missionPeople[10].setBaseColor(0);
@@ -284,10 +284,10 @@ namespace Hypno
                         m.missionPeople[i - 6].brand(row1, row2, false);
                         m.missionPeople[i - 6].drawOffscreenArrow = true;
                         MissionControl.addMissionTargets(m.missionPeople[i - 6]);
-                        List<string> addrs = new List<string>();
-                        addrs.Add("Mission Update!");
-                        addrs.Add(m.missionPeople[i - 6].getName() + " is running home!");
-                        field.newAlert(addrs, false);
+                        List<string> alert = new List<string>();
+                        alert.Add("Mission Update!");
+                        alert.Add(m.missionPeople[i - 6].getName() + " is running home!");
+                        field.newAlert(alert, false);
                         m.missionPeople[5].setBaseColor(0);
                         m.missionPeople[6].setBaseColor(0);
                         m.missionPeople[7].setBaseColor(0);
@@ -573,10 +573,10 @@ namespace Hypno
                 }
                 if (m.countDown < 25000 && m.phase == 3)
                 {
-                    List<string> addrs = new List<string>();
-                    addrs.Add("Mission Update");
-                    addrs.Add("The courier leaves in 25 seconds!");
-                    field.newAlert(addrs);
+                    List<string> alert = new List<string>();
+                    alert.Add("Mission Update");
+                    alert.Add("The courier leaves in 25 seconds!");
+                    field.newAlert(alert);
                     m.phase = 4;
                 }
 
@@ -858,7 +858,7 @@ namespace Hypno
                             m.missionPeople[i].stopLoop();
                             m.missionPeople[i].brand(row1, row2, false);
                         }
-                        List<string> addrs = new List<string>();                       
+                        List<string> alert = new List<string>();                       
 
                         for (int j = 0; j < 4; j++)
                         {
@@ -882,13 +882,13 @@ namespace Hypno
                                 }
                                 m.missionPeople[j].loopIntentions = bits;
                                 m.missionPeople[j].brand(row1, row2, false);
-                                addrs.Clear();
-                                addrs.Add("Mission Update");
-                                addrs.Add("The targets are running for the safehouse!");
+                                alert.Clear();
+                                alert.Add("Mission Update");
+                                alert.Add("The targets are running for the safehouse!");
                             }
                         }
-                        if (addrs.Count > 0)
-                            field.newAlert(addrs, true);
+                        if (alert.Count > 0)
+                            field.newAlert(alert, true);
 
                         int partnerIndex;
                         partnerIndex = 0;
@@ -1348,10 +1348,10 @@ namespace Hypno
                     m.getObjs()[3].recorded = true;
                     m.getObjs()[0].hidden = false; //this is the only time the finding of the twins doesn't directly answer a question, so it should stay 
                     m.getObjs()[5].done();
-                    List<string> addrs = new List<string>();
-                    addrs.Add("New Information!");
-                    addrs.Add("Location of the twins");
-                    field.newAlert(addrs);
+                    List<string> alert = new List<string>();
+                    alert.Add("New Information!");
+                    alert.Add("Location of the twins");
+                    field.newAlert(alert);
                     MissionControl.curCinema = new Cinematic(m.myIndex);
                     m.phase = 1;
                     m.timer = 200;
@@ -1459,10 +1459,10 @@ namespace Hypno
                         MissionControl.curCinema.addLine("I can handle that, but don't expect anyone to come back in.", "Lydia", "lydia", 4);
                         m.getObjs()[3].hidden = false;
                         field.findTile(9, 11).enableRing(Color.Red);
-                        List<string> addrs = new List<string>();
-                        addrs.Add("New Information!");
-                        addrs.Add("Authorization codes");
-                        field.newAlert(addrs);
+                        List<string> alert = new List<string>();
+                        alert.Add("New Information!");
+                        alert.Add("Authorization codes");
+                        field.newAlert(alert);
                     }
                     else
                     {
@@ -1475,10 +1475,10 @@ namespace Hypno
                         m.missionPeople[3].setBaseColor(3);
                         m.missionPeople[2].drawOffscreenArrow = true;
                         m.missionPeople[3].drawOffscreenArrow = true;
-                        List<string> addrs = new List<string>();
-                        addrs.Add("New Information!");
-                        addrs.Add("Location of the keys");
-                        field.newAlert(addrs);
+                        List<string> alert = new List<string>();
+                        alert.Add("New Information!");
+                        alert.Add("Location of the keys");
+                        field.newAlert(alert);
                     }
                 }
                 if (m.getObjs()[2].isComplete() && m.getObjs()[2].recorded == false)
@@ -1496,10 +1496,10 @@ namespace Hypno
                         MissionControl.curCinema.addLine("I can handle that, but don't expect anyone to come back in.", "Lydia", "lydia", 4);
                         field.findTile(9, 11).enableRing(Color.Red);
                         m.getObjs()[3].hidden = false;
-                        List<string> addrs = new List<string>();
-                        addrs.Add("New Information!");
-                        addrs.Add("Authorization codes");
-                        field.newAlert(addrs);
+                        List<string> alert = new List<string>();
+                        alert.Add("New Information!");
+                        alert.Add("Authorization codes");
+                        field.newAlert(alert);
                     }
                     else
                     {
@@ -1512,10 +1512,10 @@ namespace Hypno
                         m.missionPeople[3].setBaseColor(3);
                         m.missionPeople[2].drawOffscreenArrow = true;
                         m.missionPeople[3].drawOffscreenArrow = true;
-                        List<string> addrs = new List<string>();
-                        addrs.Add("New Information!");
-                        addrs.Add("Location of the keys");
-                        field.newAlert(addrs);
+                        List<string> alert = new List<string>();
+                        alert.Add("New Information!");
+                        alert.Add("Location of the keys");
+                        field.newAlert(alert);
                     }
                 }
                 if (!m.getObjs()[3].isComplete() && m.getObjs()[2].isComplete() && m.getObjs()[1].isComplete())
